@@ -88,7 +88,7 @@ namespace AssinaSeldeTiaCore
             string guid = Guid.NewGuid().ToString().Replace("-", string.Empty).Replace("+", string.Empty).Substring(0, 8);
             // A marker file in the destination folder exists only while a signing run is in
             // progress, and the finally block removes it.
-            string DestinationFileControle = _config.PathDestino + @"\ASSINASLINE" + guid.ToUpper() + ".$$$";
+            string DestinationFileControle = Path.Combine(_config.PathDestino, "ASSINASLINE" + guid.ToUpper() + ".$$$");
 
             SBPDF.__Global.Initialize();
             SBPAdES.__Global.Initialize();
@@ -343,7 +343,7 @@ namespace AssinaSeldeTiaCore
                             // that must happen before the temp file is copied out.
                             pdfDoc.Close(true);
 
-                            string arquivoDestino = _config.PathDestino + @"\" + item.SubItems[1].Text;
+                            string arquivoDestino = Path.Combine(_config.PathDestino, item.SubItems[1].Text);
                             string arquivoCopia = null;
 
                             // The XML sidecar path is built by uppercasing the whole path, so this
@@ -355,7 +355,7 @@ namespace AssinaSeldeTiaCore
 
                             if (!string.IsNullOrEmpty(_config.PathCopia))
                             {
-                                arquivoCopia = _config.PathCopia + @"\" + item.SubItems[1].Text;
+                                arquivoCopia = Path.Combine(_config.PathCopia, item.SubItems[1].Text);
                                 File.Copy(TempFile, arquivoCopia, true);
                             }
 

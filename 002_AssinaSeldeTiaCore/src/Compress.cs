@@ -18,7 +18,7 @@ namespace AssinaSeldeTiaCore
         Label lblStatus;
         bool bVerifyIsChecked;
 
-        String TempPath = Environment.CurrentDirectory + @"\$$$COMPRESSPDF";
+        String TempPath = Path.Combine(Environment.CurrentDirectory, "$$$COMPRESSPDF");
 
         /// <summary>
         /// When verifyChecked is true, only checked items are processed.
@@ -51,7 +51,7 @@ namespace AssinaSeldeTiaCore
                     String nomeArquivo = item.Tag.ToString();
                     // Tag holds the full source path and SubItems[1] the file name used in the
                     // temp folder.
-                    String pathArquivo = TempPath + @"\" + item.SubItems[1].Text;
+                    String pathArquivo = Path.Combine(TempPath, item.SubItems[1].Text);
                     try
                     {
                         if (File.Exists(pathArquivo))

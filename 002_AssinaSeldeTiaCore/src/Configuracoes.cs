@@ -29,16 +29,16 @@ namespace AssinaSeldeTiaCore
         {
             try
             {
-                string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+                string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
                 FileIniDataParser iniFile = new FileIniDataParser();
                 var data = iniFile.ReadFile(filePath);
                 
                 // A missing section or key ends in NullReferenceException, reported as a
-                // configuration error. The trailing backslash lets callers append a file name,
-                // e.g. "dir" becomes "dir\".
+                // configuration error. The trailing separator lets callers append a file name,
+                // e.g. "dir" becomes "dir/".
                 string value = data["Settings"]["Caminho Inst"];
-                if (!value.EndsWith("\\"))
-                    value = value + "\\";
+                if (!value.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    value = value + Path.DirectorySeparatorChar;
                 return value;
             }
             catch (ConfigurationException)
@@ -56,7 +56,7 @@ namespace AssinaSeldeTiaCore
             
             try
             {
-                string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+                string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
                 FileIniDataParser iniFile = new FileIniDataParser();
                 var data = iniFile.ReadFile(filePath);
                 return data["Settings"]["Versao"];
@@ -71,10 +71,26 @@ namespace AssinaSeldeTiaCore
             }
         }
 
+        public static string PegaUrlWebService()
+        {
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
+            FileIniDataParser iniFile = new FileIniDataParser();
+            var data = iniFile.ReadFile(filePath);
+            return data["Settings"]["Url WebService"];
+        }
+
+        public static string PegaUrlEncurtador()
+        {
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
+            FileIniDataParser iniFile = new FileIniDataParser();
+            var data = iniFile.ReadFile(filePath);
+            return data["Settings"]["Url Encurtador"];
+        }
+
         public static string PegaVerificaBase()
         {
             // No catch here: read errors propagate to the caller.
-            string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
             FileIniDataParser iniFile = new FileIniDataParser();
             var data = iniFile.ReadFile(filePath);
             return data["Settings"]["Verifica Base"];
@@ -82,7 +98,7 @@ namespace AssinaSeldeTiaCore
 
         public static void SetaVerificaBase(string verificaBase)
         {
-            string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
             FileIniDataParser iniFile = new FileIniDataParser();
             var data = iniFile.ReadFile(filePath);
             // The whole file is read, changed in memory and written back.
@@ -92,7 +108,7 @@ namespace AssinaSeldeTiaCore
 
         public static string PegaExibeMensagem()
         {
-            string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
             FileIniDataParser iniFile = new FileIniDataParser();
             var data = iniFile.ReadFile(filePath);
             return data["Settings"]["Exibe Mensagem"];
@@ -100,7 +116,7 @@ namespace AssinaSeldeTiaCore
 
         public static void SetaExibeMensagem(string exibemensagem)
         {
-            string filePath = Environment.CurrentDirectory + "\\AssinaSeldeTia.ini";
+            string filePath = Path.Combine(Environment.CurrentDirectory, "AssinaSeldeTia.ini");
             FileIniDataParser iniFile = new FileIniDataParser();
             var data = iniFile.ReadFile(filePath);
 
@@ -155,13 +171,13 @@ namespace AssinaSeldeTiaCore
         /// </summary>
         internal static string GetTempFileName(string filename)
         {
-            var tempFolder = Environment.CurrentDirectory + "\\tmp";
+            var tempFolder = Path.Combine(Environment.CurrentDirectory, "tmp");
             if (!Directory.Exists(tempFolder))
             {
                 Directory.CreateDirectory(tempFolder);
             }
 
-            return tempFolder + "\\" + filename;
+            return Path.Combine(tempFolder, filename);
         }
         
         /// <summary>

@@ -156,7 +156,7 @@ namespace AssinaSeldeTiaLIS
 
 					  //assinar todos os arquivos do diretorio
 					 string pathDir = args[1].ToString();
-					 if (pathDir.EndsWith("\\"))
+					 if (pathDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
 					 {
 					     string pathNode = pathDir;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data.SQLite;
+using AssinaSeldeTiaCore.Util;
 
 namespace AssinaSeldeTiaCore.DAO
 {

@@ -76,7 +76,7 @@ namespace AssinaSeldeTiaCore.Util
                 di.Create();
             }
 
-            if (!File.Exists(diretorio + "\\" + xmlfile))
+            if (!File.Exists(Path.Combine(diretorio, xmlfile)))
             {
                 TextWriter txt = new StringWriter();
                 XmlTextWriter xmlTextWriter = new XmlTextWriter(txt);
@@ -90,10 +90,10 @@ namespace AssinaSeldeTiaCore.Util
                 xmlTextWriter.Close();
 
                 xmlDoc.LoadXml(txt.ToString());
-                xmlDoc.Save(diretorio + "\\" + xmlfile);
+                xmlDoc.Save(Path.Combine(diretorio, xmlfile));
             }
 
-            xmlDoc.Load(diretorio + "\\" + xmlfile);
+            xmlDoc.Load(Path.Combine(diretorio, xmlfile));
 
             XmlNode xmlRootNode = xmlDoc.DocumentElement;
 
@@ -117,7 +117,7 @@ namespace AssinaSeldeTiaCore.Util
 
             xmlRootNode.AppendChild(xmlArquivo);
 
-            xmlDoc.Save(diretorio + "\\" + xmlfile);
+            xmlDoc.Save(Path.Combine(diretorio, xmlfile));
         }
 
         #endregion
@@ -137,7 +137,7 @@ namespace AssinaSeldeTiaCore.Util
             }
 
             // Create a file to write to. 
-            FileInfo f = new FileInfo(diretorio + "\\SLAssina.log");
+            FileInfo f = new FileInfo(Path.Combine(diretorio, "SLAssina.log"));
             StreamWriter sw;
 
             if (append == true)

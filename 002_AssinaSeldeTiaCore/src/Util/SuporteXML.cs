@@ -26,7 +26,7 @@ namespace AssinaSeldeTiaCore.Util
                 XmlSchemaSet schemaSet = new XmlSchemaSet();
                 StringReader reader = new StringReader(texto_xml);
 
-                schemaSet.Add("urn:" + nome_xsd + "-comunica-schema", Configuracoes.PegaCaminhoApp() + "\\Schema\\" + nome_xsd + "-comunica.xsd");
+                schemaSet.Add("urn:" + nome_xsd + "-comunica-schema", Path.Combine(Configuracoes.PegaCaminhoApp(), "Schema", nome_xsd + "-comunica.xsd"));
 
 
                 XmlReaderSettings settings = new XmlReaderSettings();
