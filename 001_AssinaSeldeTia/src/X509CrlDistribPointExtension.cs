@@ -38,7 +38,7 @@ namespace AssinaSeldeTia
             // The search uses the single-line text form of the extension, upper-cased, so the
             // "URL=" marker is found in any letter case.
             int ini = myAsn.Format(false).Trim().ToUpper().IndexOf("URL=");
-            int fim = myAsn.Format(false).Trim().ToUpper().IndexOf(",", ini);
+            int fim = myAsn.Format(false).Trim().ToUpper().IndexOf(",", Math.Max(ini, 0));
             // The URL runs from just after the first "URL=" up to the next comma, or to the end of
             // the text when no comma follows.
             if (ini >= 0)

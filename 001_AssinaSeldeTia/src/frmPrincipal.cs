@@ -80,6 +80,7 @@ namespace AssinaSeldeTia
             Botao(barraLog, "Pesquisar", Pesquisar);
 
             abaCert.Controls.Add(lvCertificados);
+            lvCertificados.Columns[1].Width = 370;
             FlowLayoutPanel barraCert = Barra(abaCert, DockStyle.Bottom);
             Botao(barraCert, "Atualizar", (s, e) => CarregaCertificados());
             Botao(barraCert, "Usar no perfil", UsarCertificado);
@@ -90,6 +91,9 @@ namespace AssinaSeldeTia
             Botao(barraChave, "Alterar senha", AlterarSenha);
             Botao(barraChave, "Excluir chave", ExcluirChave);
 
+            // O Mono só desenha os cabeçalhos de colunas criadas com a lista visível.
+            abas.SelectedIndexChanged += (s, e) => { if (abas.SelectedTab == abaDocs) CarregaDocumentos(); };
+            Shown += (s, e) => CarregaDocumentos();
             cboPerfil.SelectedIndexChanged += (s, e) => SelecionaPerfil();
             CarregaPerfis(null);
             CarregaCertificados();
@@ -199,12 +203,13 @@ namespace AssinaSeldeTia
             ConfigInfo cfg = pgConfig.SelectedObject as ConfigInfo;
             if (!TemPerfil() || cfg == null)
                 return;
+            cfg.Id = LoginAtivo.Id;
+            cfg.IdPerfil = PerfilAtual.Id;
             if (Config.GetConfig(cfg.Id, cfg.IdPerfil) == null)
                 new Config().Incluir(cfg);
             else
                 new Config().Alterar(cfg);
             MessageBox.Show("Configuração salva.", "Configuração");
-            CarregaDocumentos();
         }
 
         private void CarregaDocumentos()
@@ -331,7 +336,7 @@ namespace AssinaSeldeTia
 
         private static string Pergunta(string titulo, string rotulo)
         {
-            using (Form form = new Form { Text = titulo, ClientSize = new Size(300, 90), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MaximizeBox = false, MinimizeBox = false })
+            using (Form form = new Form { Text = titulo, ClientSize = new Size(300, 90), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, MaximizeBox = false, MinimizeBox = false })
             {
                 TextBox txt = new TextBox { Location = new Point(12, 30), Width = 276 };
                 Button ok = new Button { Text = "OK", Location = new Point(132, 58), DialogResult = DialogResult.OK };
