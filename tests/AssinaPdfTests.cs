@@ -56,8 +56,7 @@ namespace AssinaSeldeTiaTests
                 foreach (var nome in pdfs)
                 {
                     var doc = new PdfDocument();
-                    doc.AddPage();
-                    doc.AddPage();
+                    doc.AddPage(); doc.AddPage();
                     doc.Save(Path.Combine(Origem, nome));
                 }
                 new CarregaArquivos(Login, Lista).Execute();
@@ -136,9 +135,7 @@ namespace AssinaSeldeTiaTests
             {
                 var c = new Cenario(amb, cfg =>
                 {
-                    cfg.AssinaturaVisivel = true;
-                    cfg.AssinaturaPagina = 1;
-                    cfg.AssCustom = "S";
+                    cfg.AssinaturaVisivel = true; cfg.AssinaturaPagina = 1; cfg.AssCustom = "S";
                     cfg.AssCustomFields = "FCertificate.SubjectName.CommonName;FCertificate.SerialNumber;FCertificate.ValidTo";
                     cfg.AssinaturaMotivo = "Assinado digitalmente pelo certificado nº ";
                 }, "laudo2.pdf");
@@ -171,19 +168,10 @@ namespace AssinaSeldeTiaTests
             {
                 var c = new Cenario(amb, cfg =>
                 {
-                    cfg.UsaCarimboTempo = true;
-                    cfg.CarimboTempoUrl = Ambiente.UrlServico + "tsa";
-                    cfg.AssinaturaCertificada = true;
-                    cfg.AssinaturaVisivel = true;
-                    cfg.AssinaturaPersonalizada = true;
-                    cfg.AssinaturaPosX = 40;
-                    cfg.AssinaturaPosY = 600;
-                    cfg.AssinaturaLargura = 220;
-                    cfg.AssinaturaAltura = 70;
-                    cfg.AssFonteTitulo = 10;
-                    cfg.AssFonteTimeStamp = 7;
-                    cfg.AssFonteSubtitulo = 7;
-                    cfg.AssFonteTexto = 7;
+                    cfg.UsaCarimboTempo = true; cfg.CarimboTempoUrl = Ambiente.UrlServico + "tsa";
+                    cfg.AssinaturaCertificada = true; cfg.AssinaturaVisivel = true; cfg.AssinaturaPersonalizada = true;
+                    cfg.AssinaturaPosX = 40; cfg.AssinaturaPosY = 600; cfg.AssinaturaLargura = 220; cfg.AssinaturaAltura = 70;
+                    cfg.AssFonteTitulo = 10; cfg.AssFonteTimeStamp = 7; cfg.AssFonteSubtitulo = 7; cfg.AssFonteTexto = 7;
                 }, "laudo3.pdf");
                 c.Assina();
 
@@ -247,8 +235,7 @@ namespace AssinaSeldeTiaTests
                 string arquivo = Path.Combine(amb.Pasta, "cifrado.pdf");
                 var doc = new PdfDocument();
                 doc.AddPage();
-                doc.SecuritySettings.UserPassword = "usuario";
-                doc.SecuritySettings.OwnerPassword = "dono";
+                doc.SecuritySettings.UserPassword = "usuario"; doc.SecuritySettings.OwnerPassword = "dono";
                 doc.Save(arquivo);
                 using (var fs = new FileStream(arquivo, FileMode.Open, FileAccess.ReadWrite))
                 {

@@ -8,7 +8,7 @@ dados=$(mktemp -d)
 mono stubs/ServicoWS/bin/ServicoWS.exe "$porta" "$dados" > "$dados/servico.log" 2>&1 &
 servico=$!
 for i in $(seq 1 100); do grep -q ouvindo "$dados/servico.log" && break; sleep 0.2; done
-export SERVICOWS_URL="http://127.0.0.1:$porta/" SERVICOWS_DADOS="$dados" LANG=pt_BR.UTF-8 TASKSCHEDULER_DIR="$dados/tarefas"
+export SERVICOWS_URL="http://127.0.0.1:$porta/" SERVICOWS_DADOS="$dados" LANG=pt_BR.UTF-8 DOTNET_CLI_UI_LANGUAGE=en VSLANG=1033 TASKSCHEDULER_DIR="$dados/tarefas"
 xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/AssinaSeldeTiaTests.csproj --no-build 2>&1 | tee "$dados/testes.log"
 rc=${PIPESTATUS[0]}
 kill "$servico"

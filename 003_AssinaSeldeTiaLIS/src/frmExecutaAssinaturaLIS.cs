@@ -36,11 +36,13 @@ namespace AssinaSeldeTiaLIS
             lblStatus.TextChanged += (s, e) => lblStatus.Refresh();
             Controls.Add(lblStatus);
 
-            Shown += (s, e) =>
+            // Under Mono a Close inside Shown itself leaves the next ShowDialog of this form hanging.
+            Shown += (s, e) => BeginInvoke(new Action(() =>
             {
+                Refresh();
                 Executa();
                 Close();
-            };
+            }));
         }
 
         public void Executa()

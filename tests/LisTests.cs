@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using AssinaSeldeTiaCore.DAO;
+using AssinaSeldeTiaLIS;
+using SBX509;
+using Xunit;
+
+namespace AssinaSeldeTiaTests
+{
+    /// <summary>
+    /// AssinaSeldeTiaLis from behind its licence check: Program's private methods through
+    /// reflection and the forms directly, with messages going to the log (bExibeMensagem false).
+    /// </summary>
+    public class LisTests
+    {
+        private static readonly Type Programa = Assembly.Load("AssinaSeldeTiaLis").GetType("AssinaSeldeTiaLIS.Program");
+
+        private static object Chama(string metodo, params object[] args)
+        {
+            try { return Programa.GetMethod(metodo, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args); }
+            catch (TargetInvocationException ex) { throw ex.InnerException; }
+        }
+
+        private static void Campo(string nome, object valor) => Programa.GetField(nome).SetValue(null, valor);
+
+        private static ConfigInfo NovaConfig(Ambiente amb, int tipoArquivo)
+        {
+            return new ConfigInfo
+            {
+                Id = 1, TipoArquivo = tipoArquivo, PathOrigem = amb.Sub("ORIGEM"), PathDestino = amb.Sub("DESTINO"), PathCopia = amb.Sub("COPIA"),
+                AssinaturaMotivo = "", AssinaturaLocal = "", AssCustom = "N", AssCustomFields = "", TipoCertificado = "", NomeCertificado = ""
+            };
+        }
+
+        private static LoginInfo NovoLogin(int idPerfil) => new LoginInfo(1, "CHAVE1", "senha", "Cliente Teste") { IdPerfil = idPerfil };
+
+        private static ListView Carrega(string pasta)
+        {
+            var lista = new ListView();
+            Chama("CarregaArquivosPath", pasta + Path.DirectorySeparatorChar, lista);
+            return lista;
+        }
+
+        private static List<string> Logs(Ambiente amb, string tipo)
+        {
+            var arquivos = new List<string>();
+            using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(amb.Pasta, "SLAssina.sqlite")))
+            {
+                conn.Open();
+                var cmd = new SQLiteCommand("SELECT arquivo FROM LOG WHERE tipo=@tipo", conn);
+                cmd.Parameters.AddWithValue("@tipo", tipo);
+                using (var dr = cmd.ExecuteReader())
+                    while (dr.Read())
+                        arquivos.Add(dr.GetString(0));
+            }
+            return arquivos;
+        }
+
+        private static string LogExecucao(Ambiente amb) => File.ReadAllText(Path.Combine(amb.Pasta, "Log", "SLAssina.log"));
+
+        [Fact]
+        public void Lis_AssinaDocumento_PfxDoPerfil_AssinaPdfsPeloFormulario()
+        {
+            using (var amb = new Ambiente())
+            {
+                Campo("bExibeMensagem", false);
+                int idPerfil = new Perfil().Incluir(new PerfilInfo(0, "LAUDOS"));
+                var config = NovaConfig(amb, 0);
+                config.IdPerfil = idPerfil;
+                config.TipoCertificado = "PFX";
+                config.NomeCertificado = Certificados.PfxAssinante(amb.Pasta, out _);
+                foreach (var nome in new[] { "LAUDO1.pdf", "LAUDO2.pdf" })
+                {
+                    var pdf = new PdfSharp.Pdf.PdfDocument();
+                    pdf.AddPage();
+                    pdf.Save(Path.Combine(config.PathOrigem, nome));
+                }
+                Campo("configInfo", config);
+                Campo("frmExecuta", new frmExecutaAssinaturaLIS());
+
+                // The PFX password is asked by frmRequestPassword: answer it as a user would.
+                string perfilPedido = null;
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    var pedido = Application.OpenForms.OfType<frmRequestPassword>().FirstOrDefault();
+                    if (pedido == null) return;
+                    perfilPedido = pedido.Perfil;
+                    pedido.tbInput.Text = "senha123";
+                    pedido.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+                Chama("AssinaDocumento", NovoLogin(idPerfil), config, Carrega(config.PathOrigem));
+                timer.Dispose();
+
+                Assert.Equal("LAUDOS", perfilPedido);
+                foreach (var nome in new[] { "LAUDO1.pdf", "LAUDO2.pdf" })
+                {
+                    Assert.False(File.Exists(Path.Combine(config.PathOrigem, nome)));
+                    Assert.Contains("/ByteRange", File.ReadAllText(Path.Combine(config.PathDestino, nome)));
+                    Assert.True(File.Exists(Path.Combine(config.PathCopia, nome)));
+                }
+                Assert.Equal(2, Logs(amb, "SIGN").Count);
+                Assert.Contains("2 Documentos Assinados com sucesso.", LogExecucao(amb));
+                Assert.Empty(Directory.GetFiles(config.PathDestino, "*.$$$"));
+            }
+        }
+
+        [Fact]
+        public void Lis_ExecutaAssinatura_Xml_GravaAssinadoNoDestinoENaCopia()
+        {
+            using (var amb = new Ambiente())
+            {
+                Campo("bExibeMensagem", false);
+                var config = NovaConfig(amb, 1);
+                string pfx = Certificados.PfxAssinante(amb.Pasta, out _);
+                File.WriteAllText(Path.Combine(config.PathOrigem, "LAUDO1.xml"),
+                    "<?xml version=\"1.0\" encoding=\"UTF-8\"?><SELDETIA><SL_FORMATO>TEXTO</SL_FORMATO><SL_TEXTO>Laudo de teste</SL_TEXTO></SELDETIA>");
+                var cert = new TElX509Certificate(null);
+                Assert.Equal(0, cert.LoadFromFileAuto(pfx, "senha123"));
+
+                var form = new frmExecutaAssinaturaLIS
+                {
+                    ListaDocumentos = Carrega(config.PathOrigem), LoginAtivo = NovoLogin(1), Configuracao = config,
+                    CertificadoPFX = pfx, SenhaCertificadoPFX = "senha123", Certificado = cert
+                };
+                form.Executa();
+
+                Assert.False(File.Exists(Path.Combine(config.PathOrigem, "LAUDO1.xml")));
+                Assert.True(File.Exists(Path.Combine(config.PathCopia, "LAUDO1.xml")));
+                var xml = new XmlDocument();
+                xml.Load(Path.Combine(config.PathDestino, "LAUDO1.xml"));
+                Assert.Equal("XSIGN", xml.DocumentElement["SL_FORMATO"].InnerText);
+                Assert.Equal(1, xml.DocumentElement["SL_TEXTO"].GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Count);
+                Assert.Single(Logs(amb, "SIGN"));
+                Assert.Contains("1 Documentos Assinados com sucesso.", LogExecucao(amb));
+            }
+        }
+
+        [Fact]
+        public void Lis_CarregaArquivos_SomenteLeitura()
+        {
+            using (var amb = new Ambiente())
+            {
+                string pasta = amb.Sub("ORIGEM");
+                string normal = Path.Combine(pasta, "A.pdf"), leitura = Path.Combine(pasta, "B.pdf");
+                File.WriteAllText(normal, "%PDF");
+                File.WriteAllText(leitura, "%PDF");
+                File.SetAttributes(leitura, FileAttributes.ReadOnly);
+
+                var lista = Carrega(pasta);
+                Assert.Equal(new[] { normal }, lista.Items.Cast<ListViewItem>().Select(i => (string)i.Tag));
+                Assert.Equal("A.pdf", lista.Items[0].SubItems[1].Text);
+
+                var erro = Assert.Throws<Exception>(() => Chama("CarregaArquivo", leitura, new ListView()));
+                Assert.Equal("Arquivo somente para Leitura!", erro.Message);
+                File.SetAttributes(leitura, FileAttributes.Normal);
+            }
+        }
+
+        [Fact]
+        public void Lis_ExibeMensagemAlerta_SemMensagens_GravaNoLog()
+        {
+            using (var amb = new Ambiente())
+            {
+                Campo("bExibeMensagem", false);
+                Chama("ExibeMensagemAlerta", "Não existem documentos à assinar.");
+                Assert.Contains("Não existem documentos à assinar.", LogExecucao(amb));
+            }
+        }
+    }
+}
