@@ -19,9 +19,13 @@ namespace AssinaSeldeTiaTests
 
         public static string UrlServico => Environment.GetEnvironmentVariable("SERVICOWS_URL") ?? "http://127.0.0.1:8090/";
 
-        public Ambiente(string verificaBase = "N")
+        /// <summary>
+        /// The folder name is upper-case, so under an upper-case raiz (e.g. "/") the whole path is,
+        /// as the side-car XML lookup of the PDF signing needs on a case-sensitive file system.
+        /// </summary>
+        public Ambiente(string verificaBase = "N", string raiz = null)
         {
-            Pasta = Path.Combine(Path.GetTempPath(), "assina_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Pasta = Path.Combine(raiz ?? Path.GetTempPath(), "ASSINA_" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper());
             Directory.CreateDirectory(Pasta);
             File.WriteAllText(Path.Combine(Pasta, "AssinaSeldeTia.ini"),
                 "[Settings]\nCaminho Inst = " + Pasta + "\nVersao = 1.0.0.0\nVerifica Base = " + verificaBase +

@@ -228,21 +228,59 @@ namespace AssinaSeldeTiaTests
         }
 
         [Fact]
-        public void DocumentoCifrado_EhReconhecido()
+        public void DocumentoCifrado_ParaORodadaComAviso()
         {
             using (var amb = new Ambiente())
             {
-                string arquivo = Path.Combine(amb.Pasta, "cifrado.pdf");
+                var c = new Cenario(amb, null);
                 var doc = new PdfDocument();
                 doc.AddPage();
                 doc.SecuritySettings.UserPassword = "usuario"; doc.SecuritySettings.OwnerPassword = "dono";
-                doc.Save(arquivo);
-                using (var fs = new FileStream(arquivo, FileMode.Open, FileAccess.ReadWrite))
+                doc.Save(Path.Combine(c.Origem, "cifrado.pdf"));
+                new CarregaArquivos(c.Login, c.Lista).Execute();
+
+                string aviso = null;
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
                 {
-                    var pdf = new TElPDFDocument();
-                    pdf.Open(fs);
-                    Assert.True(pdf.Encrypted);
-                }
+                    var caixa = Application.OpenForms.Cast<Form>().FirstOrDefault();
+                    if (caixa == null) return;
+                    aviso = caixa.Text;
+                    caixa.Close();
+                };
+                timer.Start();
+                c.Assina();
+                timer.Stop();
+
+                Assert.Equal("Error", aviso);
+                Assert.True(File.Exists(Path.Combine(c.Origem, "cifrado.pdf")));
+                Assert.Empty(Directory.GetFiles(c.Destino));
+            }
+        }
+
+        [Fact]
+        public void UrlDeValidacao_LeOXmlEEncurtaAUrl()
+        {
+            // The side-car XML is found by upper-casing the PDF's whole path: an upper-case folder
+            // at the root keeps that path real on this case-sensitive file system (the listing
+            // takes "*.pdf" as written, hence the lower-case extension).
+            using (var amb = new Ambiente(raiz: "/"))
+            {
+                var c = new Cenario(amb, cfg => { cfg.AssinaturaVisivel = true; cfg.AssCustom = "S"; cfg.AssCustomFields = "FCertificate.SubjectName.CommonName;URL de Validação"; }, "LAUDO6.pdf");
+                File.WriteAllText(Path.Combine(c.Origem, "LAUDO6.XML"), "<SELDETIA><SL_TIPO>RP</SL_TIPO><SL_COD_DOC>4711</SL_COD_DOC></SELDETIA>");
+                c.Assina();
+
+                string dic;
+                VerificaAssinatura(Path.Combine(c.Destino, "LAUDO6.pdf"), c.Cert, out dic);
+                Assert.True(File.Exists(Path.Combine(c.Destino, "LAUDO6.XML")));
+                Assert.Empty(Directory.GetFiles(c.Origem));
+                string urls = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("SERVICOWS_DADOS") ?? "", "urls.txt"));
+                Assert.Matches(@"http://validacao\.example/\?id=[A-Za-z0-9_-]{20,}", urls);
+
+                File.WriteAllText(Path.Combine(c.Origem, "LAUDO7.XML"), "<SELDETIA><SL_TIPO>XX</SL_TIPO><SL_COD_DOC>1</SL_COD_DOC></SELDETIA>");
+                File.Copy(Path.Combine(c.Destino, "LAUDO6.pdf"), Path.Combine(c.Origem, "LAUDO7.pdf"));
+                new CarregaArquivos(c.Login, c.Lista).Execute();
+                Assert.Contains("Erro LeDocumentoXML Erro formato invalido", Assert.Throws<Exception>(() => c.Assina()).Message);
             }
         }
     }
