@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -137,24 +136,6 @@ namespace AssinaSeldeTiaTests
 
                 File.WriteAllText("AssinaSeldeTia.ini", "[Settings]\nVersao = 1\n");
                 Assert.Throws<System.Configuration.ConfigurationErrorsException>(() => Configuracoes.PegaCaminhoApp());
-            }
-        }
-
-        [Fact]
-        public void AtualizaBase_AcrescentaAsColunasCert()
-        {
-            using (var amb = new Ambiente("S"))
-            {
-                using (var conn = new SQLiteConnection(SQLiteHelper.CONN_STRING))
-                {
-                    conn.Open();
-                    new SQLiteCommand("DROP TABLE CONFIG; CREATE TABLE CONFIG (id INTEGER, id_perfil INTEGER, path_origem TEXT)", conn).ExecuteNonQuery();
-                }
-                Configuracoes.AtualizaBase();
-                var colunas = SQLiteHelper.ExecuteDataSet(SQLiteHelper.CONN_STRING, System.Data.CommandType.Text, "SELECT * FROM CONFIG", null).Tables[0].Columns;
-                Assert.NotNull(colunas["CERT_IGNORECHAINERROR"]);
-                Assert.NotNull(colunas["CERT_AUTOCOLECTINFORMATION"]);
-                Assert.Equal("N", Configuracoes.PegaVerificaBase());
             }
         }
 

@@ -96,7 +96,11 @@ namespace AssinaSeldeTiaTests
                     pedido.DialogResult = DialogResult.OK;
                 };
                 timer.Start();
-                Chama("AssinaDocumento", NovoLogin(idPerfil), config, Carrega(config.PathOrigem));
+                // Main signs in to the service before the run; the count goes to the key's total.
+                var login = ServicoTests.Conta("LIS" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                login.IdPerfil = idPerfil;
+                Assert.True(Login.AutenticaUsuario(ref login, false));
+                Chama("AssinaDocumento", login, config, Carrega(config.PathOrigem));
                 timer.Dispose();
 
                 Assert.Equal("LAUDOS", perfilPedido);
@@ -109,6 +113,7 @@ namespace AssinaSeldeTiaTests
                 Assert.Equal(2, Logs(amb, "SIGN").Count);
                 Assert.Contains("2 Documentos Assinados com sucesso.", LogExecucao(amb));
                 Assert.Empty(Directory.GetFiles(config.PathDestino, "*.$$$"));
+                Assert.Equal(2, ServicoTests.Total(login.Chave));
             }
         }
 

@@ -15,13 +15,13 @@ namespace AssinaSeldeTiaTests
     {
         private static string Dados => Environment.GetEnvironmentVariable("SERVICOWS_DADOS") ?? Path.Combine(Path.GetTempPath(), "servicows");
 
-        private static LoginInfo Conta(string chave)
+        internal static LoginInfo Conta(string chave)
         {
             File.AppendAllText(Path.Combine(Dados, "contas.txt"), chave + ";senha123\n");
             return new LoginInfo(1, chave, "senha123", "Teste");
         }
 
-        private static int Total(string chave)
+        internal static int Total(string chave)
         {
             string arquivo = Path.Combine(Dados, "movdoc.txt");
             var linha = File.Exists(arquivo) ? File.ReadAllLines(arquivo).FirstOrDefault(l => l.StartsWith(chave + ";")) : null;
