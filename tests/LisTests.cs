@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -45,21 +43,6 @@ namespace AssinaSeldeTiaTests
             var lista = new ListView();
             Chama("CarregaArquivosPath", pasta + Path.DirectorySeparatorChar, lista);
             return lista;
-        }
-
-        private static List<string> Logs(Ambiente amb, string tipo)
-        {
-            var arquivos = new List<string>();
-            using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(amb.Pasta, "SLAssina.sqlite")))
-            {
-                conn.Open();
-                var cmd = new SQLiteCommand("SELECT arquivo FROM LOG WHERE tipo=@tipo", conn);
-                cmd.Parameters.AddWithValue("@tipo", tipo);
-                using (var dr = cmd.ExecuteReader())
-                    while (dr.Read())
-                        arquivos.Add(dr.GetString(0));
-            }
-            return arquivos;
         }
 
         private static string LogExecucao(Ambiente amb) => File.ReadAllText(Path.Combine(amb.Pasta, "Log", "SLAssina.log"));
@@ -110,7 +93,7 @@ namespace AssinaSeldeTiaTests
                     Assert.Contains("/ByteRange", File.ReadAllText(Path.Combine(config.PathDestino, nome)));
                     Assert.True(File.Exists(Path.Combine(config.PathCopia, nome)));
                 }
-                Assert.Equal(2, Logs(amb, "SIGN").Count);
+                Assert.Equal(2, new Log().ObterListaDeLogs(1, idPerfil, "SIGN", DateTime.Today, DateTime.Today).Count);
                 Assert.Contains("2 Documentos Assinados com sucesso.", LogExecucao(amb));
                 Assert.Empty(Directory.GetFiles(config.PathDestino, "*.$$$"));
                 Assert.Equal(2, ServicoTests.Total(login.Chave));
@@ -143,7 +126,7 @@ namespace AssinaSeldeTiaTests
                 xml.Load(Path.Combine(config.PathDestino, "LAUDO1.xml"));
                 Assert.Equal("XSIGN", xml.DocumentElement["SL_FORMATO"].InnerText);
                 Assert.Equal(1, xml.DocumentElement["SL_TEXTO"].GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Count);
-                Assert.Single(Logs(amb, "SIGN"));
+                Assert.Single(new Log().ObterListaDeLogs(1, 1, "SIGN", DateTime.Today, DateTime.Today));
                 Assert.Contains("1 Documentos Assinados com sucesso.", LogExecucao(amb));
             }
         }
