@@ -146,12 +146,11 @@ namespace AssinaSeldeTia
         {
             try
             {
-                // The "S" flag requests a one-time update. It is reset to "N" only after
-                // AtualizaBase returns, so a failed update is tried again on the next start.
+                // The "S" flag requests a one-time update. AtualizaBase resets it to "N" only on
+                // success, so a failed update is tried again on the next start.
                 if (Configuracoes.PegaVerificaBase() == "S")
                 {
                     Configuracoes.AtualizaBase();
-                    Configuracoes.SetaVerificaBase("N");
                 }
             }
             catch (Exception e)

@@ -12,7 +12,6 @@ namespace AssinaSeldeTia
     {
         private TextBox txtChave = new TextBox();
         private TextBox txtSenha = new TextBox { UseSystemPasswordChar = true };
-        private TextBox txtConfirma = new TextBox { UseSystemPasswordChar = true };
         private TextBox txtNome = new TextBox();
 
         public frmNovoUsu()
@@ -21,17 +20,17 @@ namespace AssinaSeldeTia
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             MaximizeBox = MinimizeBox = false;
-            ClientSize = new Size(340, 200);
-            string[] rotulos = { "Chave:", "Senha:", "Confirmar senha:", "Nome:" };
-            TextBox[] campos = { txtChave, txtSenha, txtConfirma, txtNome };
+            ClientSize = new Size(340, 166);
+            string[] rotulos = { "Chave:", "Senha:", "Nome:" };
+            TextBox[] campos = { txtChave, txtSenha, txtNome };
             for (int i = 0; i < campos.Length; i++)
             {
                 Controls.Add(new Label { Text = rotulos[i], Location = new Point(12, 18 + i * 34), AutoSize = true });
                 campos[i].SetBounds(130, 15 + i * 34, 195, 22);
                 Controls.Add(campos[i]);
             }
-            Button btnOk = new Button { Text = "OK", Location = new Point(160, 160) };
-            Button btnCancelar = new Button { Text = "Cancelar", Location = new Point(250, 160), DialogResult = DialogResult.Cancel };
+            Button btnOk = new Button { Text = "OK", Location = new Point(160, 126) };
+            Button btnCancelar = new Button { Text = "Cancelar", Location = new Point(250, 126), DialogResult = DialogResult.Cancel };
             btnOk.Click += btnOk_Click;
             Controls.Add(btnOk);
             Controls.Add(btnCancelar);
@@ -53,11 +52,6 @@ namespace AssinaSeldeTia
                 if (!login.CriticaSenha(login.Senha, ref erro))
                 {
                     MessageBox.Show(erro, "Atenção");
-                    return;
-                }
-                if (txtSenha.Text != txtConfirma.Text)
-                {
-                    MessageBox.Show("A confirmação não confere com a senha.", "Atenção");
                     return;
                 }
                 new Login().Incluir(login);

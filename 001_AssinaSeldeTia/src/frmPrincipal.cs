@@ -31,7 +31,6 @@ namespace AssinaSeldeTia
         private ListView lvLog = Lista(false, "Data", "Certificado", "Arquivo", "Erro");
         private ListView lvCertificados = Lista(false, "Assunto", "Identificador da chave (SKI)", "Distribuição da LCR");
         private TextBox txtNovaSenha = new TextBox { UseSystemPasswordChar = true, Width = 150 };
-        private TextBox txtConfirma = new TextBox { UseSystemPasswordChar = true, Width = 150 };
 
         public static frmPrincipal GetInstance()
         {
@@ -86,8 +85,7 @@ namespace AssinaSeldeTia
             Botao(barraCert, "Usar no perfil", UsarCertificado);
 
             FlowLayoutPanel barraChave = Barra(abaChave, DockStyle.Top);
-            barraChave.Controls.AddRange(new Control[] { new Label { Text = "Nova senha:", AutoSize = true, Padding = new Padding(0, 6, 0, 0) }, txtNovaSenha,
-                new Label { Text = "Confirmar:", AutoSize = true, Padding = new Padding(0, 6, 0, 0) }, txtConfirma });
+            barraChave.Controls.AddRange(new Control[] { new Label { Text = "Nova senha:", AutoSize = true, Padding = new Padding(0, 6, 0, 0) }, txtNovaSenha });
             Botao(barraChave, "Alterar senha", AlterarSenha);
             Botao(barraChave, "Excluir chave", ExcluirChave);
 
@@ -191,7 +189,7 @@ namespace AssinaSeldeTia
 
         private void ExcluirPerfil(object sender, EventArgs e)
         {
-            if (TemPerfil() && MessageBox.Show("Excluir o perfil \"" + PerfilAtual.Nome + "\"?", "Excluir perfil", MessageBoxButtons.YesNo) == DialogResult.Yes)
+            if (TemPerfil())
             {
                 new Perfil().Excluir(LoginAtivo.Id, PerfilAtual);
                 CarregaPerfis(null);
@@ -214,10 +212,10 @@ namespace AssinaSeldeTia
 
         private void CarregaDocumentos()
         {
+            lblNumArq.Text = "0 Documentos a Assinar";
             if (PerfilAtual == null)
             {
                 lvArquivos.Items.Clear();
-                lblNumArq.Text = "0 Documentos a Assinar";
                 return;
             }
             new CarregaArquivos(LoginAtivo, lvArquivos, lblNumArq).Execute();
@@ -240,11 +238,7 @@ namespace AssinaSeldeTia
             if (!TemPerfil())
                 return;
             string exe = Path.Combine(Configuracoes.PegaCaminhoApp(), "AssinaSeldeTiaLis.exe");
-            string argumento = "\"" + LoginAtivo.Chave + "$" + PerfilAtual.Nome + "\"";
-            if (Type.GetType("Mono.Runtime") != null)
-                Process.Start("mono", "\"" + exe + "\" " + argumento);
-            else
-                Process.Start(exe, argumento);
+            Process.Start(exe, "\"" + LoginAtivo.Chave + "$" + PerfilAtual.Nome + "\"");
         }
 
         private void Compactar(object sender, EventArgs e)
@@ -314,22 +308,17 @@ namespace AssinaSeldeTia
             string erro = "";
             if (!LoginAtivo.CriticaSenha(txtNovaSenha.Text, ref erro))
                 MessageBox.Show(erro, "Atenção");
-            else if (txtNovaSenha.Text != txtConfirma.Text)
-                MessageBox.Show("A confirmação não confere com a senha.", "Atenção");
             else
             {
                 LoginAtivo.Senha = txtNovaSenha.Text;
                 new Login().AlterarSenha(LoginAtivo);
-                txtNovaSenha.Text = txtConfirma.Text = "";
+                txtNovaSenha.Text = "";
                 MessageBox.Show("Senha alterada.", "Chave");
             }
         }
 
         private void ExcluirChave(object sender, EventArgs e)
         {
-            if (MessageBox.Show("Excluir a chave " + LoginAtivo.Chave + " e todos os seus perfis? A aplicação será fechada.", "Excluir chave",
-                MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
-                return;
             new Login().ExcluirUsuario(LoginAtivo);
             Application.Exit();
         }

@@ -68,6 +68,7 @@ namespace AssinaSeldeTiaLIS
                         return;
                     }
                     loginAtivo = lstLoginInfo[0];
+                    lstPerfil = Perfil.ObterListaDePerfil();
 						  
                 }
                 else if (args[0].ToString() == "$AUTO$")

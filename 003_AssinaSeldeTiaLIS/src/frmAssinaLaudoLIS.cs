@@ -34,9 +34,7 @@ namespace AssinaSeldeTiaLIS
 
             rbRepositorio = new RadioButton { Text = "Certificado do repositório pessoal", Location = new Point(12, 10), Width = 400, Checked = true };
             lvCertificados = new ListView { Location = new Point(12, 36), Size = new Size(576, 210), View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
-            lvCertificados.Columns.Add("Nome", 240);
-            lvCertificados.Columns.Add("Emissor", 220);
-            lvCertificados.Columns.Add("Validade", 110);
+            lvCertificados.Columns.Add("Nome", 570);
             rbArquivo = new RadioButton { Text = "Arquivo de certificado (PFX)", Location = new Point(12, 256), Width = 400 };
             Label lblArquivo = new Label { Text = "Arquivo:", Location = new Point(30, 287), AutoSize = true };
             tbArquivo = new TextBox { Location = new Point(100, 284), Width = 446 };
@@ -76,8 +74,6 @@ namespace AssinaSeldeTiaLIS
             {
                 TElX509Certificate cert = store.get_Certificates(i);
                 ListViewItem item = new ListViewItem(cert.SubjectName.CommonName);
-                item.SubItems.Add(cert.IssuerName.CommonName);
-                item.SubItems.Add(cert.ValidTo.ToString("dd/MM/yyyy"));
                 item.Tag = cert;
                 lvCertificados.Items.Add(item);
             }

@@ -25,13 +25,11 @@ namespace ServicoWS
             int porta = int.Parse(args[0]);
             pasta = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados");
             Directory.CreateDirectory(pasta);
-            foreach (string nome in new[] { "contas.txt", "movdoc.txt", "tokens.txt", "urls.txt" })
+            foreach (string nome in new[] { "contas.txt", "movdoc.txt", "urls.txt" })
                 if (!File.Exists(Arquivo(nome)))
                     File.WriteAllText(Arquivo(nome), "");
             if (!File.Exists(Arquivo("versao.txt")))
                 File.WriteAllText(Arquivo("versao.txt"), "1.0.0.0\n");
-            foreach (string[] t in Linhas("tokens.txt"))
-                tokens[t[0]] = t[1];
             tsa = new CarimboTempo(Arquivo("tsa.pfx"));
 
             prefixo = "http://127.0.0.1:" + porta + "/";
@@ -128,7 +126,6 @@ namespace ServicoWS
                     {
                         string token = Guid.NewGuid().ToString("N");
                         tokens[token] = par("login");
-                        File.AppendAllText(Arquivo("tokens.txt"), token + ";" + par("login") + "\n");
                         saidas = new[] { "cripto", token, "mensagem", "" };
                     }
                     else

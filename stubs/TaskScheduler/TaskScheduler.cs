@@ -38,7 +38,7 @@ namespace TaskScheduler
         }
     }
 
-    public class Task : IDisposable
+    public class Task
     {
         readonly string name;
 
@@ -65,15 +65,6 @@ namespace TaskScheduler
                 "Comment=" + Comment,
                 "Creator=" + Creator,
             });
-        }
-
-        public void Close()
-        {
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
     }
 }

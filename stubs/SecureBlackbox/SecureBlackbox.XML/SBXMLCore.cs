@@ -1,6 +1,5 @@
 // Stand-in for SecureBlackbox.XML (SBXMLCore, SBXMLTransform): the XML DOM over System.Xml and the transforms, written from its callers in this repository.
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
 
 namespace SBXMLCore
@@ -49,9 +48,7 @@ namespace SBXMLCore
         public TElXMLDOMElement DocumentElement => (TElXMLDOMElement)Envolve(Documento.DocumentElement);
 
         public void LoadFromFile(string path) => Documento.Load(path);
-        public void LoadFromStream(Stream stream) => Documento.Load(stream);
         public void SaveToFile(string path) => Documento.Save(path);
-        public void SaveToStream(Stream stream) => Documento.Save(stream);
     }
 }
 

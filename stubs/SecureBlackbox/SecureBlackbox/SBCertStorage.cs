@@ -14,9 +14,9 @@ namespace SBCustomCertStorage
         internal abstract List<TElX509Certificate> Lista { get; }
         public int Count => Lista.Count;
         public TElX509Certificate get_Certificates(int index) => Lista[index];
-        public virtual void Add(TElX509Certificate certificate, bool copyPrivateKey) =>
+        public void Add(TElX509Certificate certificate, bool copyPrivateKey) =>
             Lista.Add(copyPrivateKey || certificate.BcCertificate == null ? certificate : new TElX509Certificate(certificate.BcCertificate, null));
-        public virtual void Clear() => Lista.Clear();
+        public void Clear() => Lista.Clear();
     }
 
     public class TElMemoryCertStorage : TElCustomCertStorage
@@ -37,17 +37,6 @@ namespace SBWinCertStorage
         public SBStrUtils.TElStringList SystemStores { get; } = new SBStrUtils.TElStringList { "MY" };
 
         internal override List<TElX509Certificate> Lista => _lista ??= Le(SystemStores, StoreLocation.CurrentUser);
-
-        public override void Add(TElX509Certificate certificate, bool copyPrivateKey)
-        {
-            var store = Abre(SystemStores.Count > 0 ? SystemStores[0] : "MY", StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadWrite);
-            try { store.Add(new X509Certificate2(certificate.BcCertificate.GetEncoded())); }
-            finally { store.Close(); }
-            _lista = null;
-        }
-
-        public override void Clear() { SystemStores.Clear(); _lista = null; }
 
         internal static List<TElX509Certificate> Le(IEnumerable<string> nomes, StoreLocation local)
         {
@@ -97,12 +86,7 @@ namespace SBCRL
 
 namespace SBCRLStorage
 {
-    public class TElCustomCRLStorage
-    {
-        internal readonly List<SBCRL.TElCertificateRevocationList> Lista = new List<SBCRL.TElCertificateRevocationList>();
-        public int Count => Lista.Count;
-        public void Add(SBCRL.TElCertificateRevocationList crl) => Lista.Add(crl);
-    }
+    public class TElCustomCRLStorage { }
 
     public class TElMemoryCRLStorage : TElCustomCRLStorage { }
 }

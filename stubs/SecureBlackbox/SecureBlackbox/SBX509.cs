@@ -47,7 +47,6 @@ namespace SBX509
         internal TElX509Certificate(BcCert cert, AsymmetricKeyParameter key) => Carrega(cert, key);
 
         public TElX509CertificateName SubjectName { get; private set; } = new TElX509CertificateName();
-        public TElX509CertificateName IssuerName { get; private set; } = new TElX509CertificateName();
         public TElCertificateExtensions Extensions { get; private set; } = new TElCertificateExtensions(null);
         public byte[] SerialNumber => BcCertificate?.SerialNumber.ToByteArrayUnsigned();
         public DateTime ValidFrom => BcCertificate?.NotBefore ?? DateTime.MinValue;
@@ -60,7 +59,6 @@ namespace SBX509
             BcCertificate = cert;
             BcPrivateKey = key;
             SubjectName = new TElX509CertificateName(cert.SubjectDN);
-            IssuerName = new TElX509CertificateName(cert.IssuerDN);
             Extensions = new TElCertificateExtensions(cert);
         }
 
