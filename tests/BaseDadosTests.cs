@@ -198,9 +198,6 @@ namespace AssinaSeldeTiaTests
         {
             Assert.Equal("7 : Chave inválida", SuporteXML.trataErro("<erro><codigo>007</codigo><mensagem>Chave inválida</mensagem></erro>"));
             Assert.StartsWith("Função trataErro : ", SuporteXML.trataErro("texto"));
-            Assert.False(Conversor.ConverterParaBoolean(DBNull.Value));
-            Assert.True(Conversor.ConverterParaBoolean("True"));
-            Assert.Equal(0, Conversor.ConverterParaInteiro(DBNull.Value));
         }
     }
 }

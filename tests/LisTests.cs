@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using System.Xml;
 using AssinaSeldeTiaCore.DAO;
+using AssinaSeldeTiaCore.Services;
 using AssinaSeldeTiaLIS;
 using SBX509;
 using Xunit;
@@ -45,6 +47,28 @@ namespace AssinaSeldeTiaTests
             return lista;
         }
 
+        /// <summary>
+        /// Runs acao answering the PFX password that frmRequestPassword asks, as a user would;
+        /// returns the profile the form named.
+        /// </summary>
+        private static string RespondeSenha(Action acao)
+        {
+            string perfilPedido = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var pedido = Application.OpenForms.OfType<frmRequestPassword>().FirstOrDefault();
+                if (pedido == null) return;
+                perfilPedido = pedido.Perfil;
+                pedido.tbInput.Text = "senha123";
+                pedido.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            try { acao(); }
+            finally { timer.Dispose(); }
+            return perfilPedido;
+        }
+
         private static string LogExecucao(Ambiente amb) => File.ReadAllText(Path.Combine(amb.Pasta, "Log", "SLAssina.log"));
 
         [Fact]
@@ -67,26 +91,12 @@ namespace AssinaSeldeTiaTests
                 Campo("configInfo", config);
                 Campo("frmExecuta", new frmExecutaAssinaturaLIS());
 
-                // The PFX password is asked by frmRequestPassword: answer it as a user would.
-                string perfilPedido = null;
-                var timer = new Timer { Interval = 100 };
-                timer.Tick += (s, e) =>
-                {
-                    var pedido = Application.OpenForms.OfType<frmRequestPassword>().FirstOrDefault();
-                    if (pedido == null) return;
-                    perfilPedido = pedido.Perfil;
-                    pedido.tbInput.Text = "senha123";
-                    pedido.DialogResult = DialogResult.OK;
-                };
-                timer.Start();
                 // Main signs in to the service before the run; the count goes to the key's total.
                 var login = ServicoTests.Conta("LIS" + Guid.NewGuid().ToString("N").Substring(0, 6));
                 login.IdPerfil = idPerfil;
                 Assert.True(Login.AutenticaUsuario(ref login, false));
-                Chama("AssinaDocumento", login, config, Carrega(config.PathOrigem));
-                timer.Dispose();
+                Assert.Equal("LAUDOS", RespondeSenha(() => Chama("AssinaDocumento", login, config, Carrega(config.PathOrigem))));
 
-                Assert.Equal("LAUDOS", perfilPedido);
                 foreach (var nome in new[] { "LAUDO1.pdf", "LAUDO2.pdf" })
                 {
                     Assert.False(File.Exists(Path.Combine(config.PathOrigem, nome)));
@@ -97,6 +107,83 @@ namespace AssinaSeldeTiaTests
                 Assert.Contains("2 Documentos Assinados com sucesso.", LogExecucao(amb));
                 Assert.Empty(Directory.GetFiles(config.PathDestino, "*.$$$"));
                 Assert.Equal(2, ServicoTests.Total(login.Chave));
+            }
+        }
+
+        [Fact]
+        public void Lis_SemArgumento_AssinaOsPendentesDosPerfis()
+        {
+            using (var amb = new Ambiente())
+            {
+                Campo("bExibeMensagem", false);
+                string chave = "SEM" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                ServicoTests.Conta(chave);
+                new Login().Incluir(new LoginInfo(0, chave, "senha123", "Cliente Teste"));
+                var config = NovaConfig(amb, 0);
+                config.Id = new Login().ObterLoginPeloChave(chave).Id;
+                config.IdPerfil = new Perfil().Incluir(new PerfilInfo(0, "LAUDOS"));
+                config.TipoCertificado = "PFX";
+                config.NomeCertificado = Certificados.PfxAssinante(amb.Pasta, out _);
+                new Config().Incluir(config);
+                var pdf = new PdfSharp.Pdf.PdfDocument();
+                pdf.AddPage();
+                pdf.Save(Path.Combine(config.PathOrigem, "LAUDO1.pdf"));
+                Campo("frmExecuta", new frmExecutaAssinaturaLIS());
+
+                // Main stops at the licence check: these are its steps after it with no argument.
+                var loginAtivo = new Login().ObterListaDeLogin()[0];
+                Assert.True(Login.AutenticaUsuario(ref loginAtivo, false));
+                foreach (PerfilInfo p in new Perfil().ObterListaDePerfil())
+                {
+                    loginAtivo.IdPerfil = p.Id;
+                    Campo("configInfo", Config.GetConfig(loginAtivo.Id, loginAtivo.IdPerfil));
+                    var lista = new ListView();
+                    new CarregaArquivos(loginAtivo, lista).Execute();
+                    RespondeSenha(() => Chama("AssinaDocumento", loginAtivo, Programa.GetField("configInfo").GetValue(null), lista));
+                }
+
+                Assert.False(File.Exists(Path.Combine(config.PathOrigem, "LAUDO1.pdf")));
+                Assert.Contains("/ByteRange", File.ReadAllText(Path.Combine(config.PathDestino, "LAUDO1.pdf")));
+                Assert.Contains("1 Documentos Assinados com sucesso.", LogExecucao(amb));
+            }
+        }
+
+        [Fact]
+        public void Lis_EscolhaDoCertificado_NenhumPfxECancelar()
+        {
+            using (var amb = new Ambiente())
+            {
+                string pfx = Certificados.PfxAssinante(amb.Pasta, out var ac);
+                var raiz = new X509Certificate2(ac.GetEncoded());
+                var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(raiz);
+                try
+                {
+                    var form = new frmAssinaLaudoLIS();
+                    var caixas = Telas.Mostra(form,
+                        () => Telas.Clica(form, "OK"),
+                        () =>
+                        {
+                            Telas.Campo<RadioButton>(form, "rbArquivo").Checked = true;
+                            Telas.Campo<TextBox>(form, "tbArquivo").Text = pfx;
+                            Telas.Campo<TextBox>(form, "tbSenha").Text = "senha123";
+                            Telas.Clica(form, "OK");
+                        });
+                    Assert.Equal(new[] { "Selecione um certificado !" }, caixas);
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    Assert.Equal(new[] { pfx, "senha123", "Assinante Teste" }, new[] { form.CertificadoPFX, form.SenhaCertificadoPFX, form.Certificado.SubjectName.CommonName });
+
+                    var cancela = new frmAssinaLaudoLIS();
+                    Telas.Mostra(cancela, () => Telas.Clica(cancela, "Cancelar"));
+                    Assert.Equal(DialogResult.Cancel, cancela.DialogResult);
+                    Assert.Null(cancela.Certificado);
+                }
+                finally
+                {
+                    store.Remove(raiz);
+                    store.Close();
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using AssinaSeldeTia;
 using AssinaSeldeTiaCore;
+using AssinaSeldeTiaCore.DAO;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.X509.Extension;
 using X509Extension = System.Security.Cryptography.X509Certificates.X509Extension;
@@ -119,21 +121,169 @@ namespace AssinaSeldeTiaTests
             }
         }
 
+        private static void Sql(Ambiente amb, string sql)
+        {
+            using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(amb.Pasta, "SLAssina.sqlite")))
+            {
+                conn.Open();
+                new SQLiteCommand(sql, conn).ExecuteNonQuery();
+            }
+        }
+
         [Fact]
-        public void Principal_VerificaDBAtualizaBaseEVoltaParaN()
+        public void Principal_VerificaDB_AtualizaEVoltaParaN_FalhaMantemS()
         {
             using (var amb = new Ambiente("S"))
             {
-                using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(amb.Pasta, "SLAssina.sqlite")))
-                {
-                    conn.Open();
-                    new SQLiteCommand("ALTER TABLE config DROP COLUMN cert_ignorechainerror; ALTER TABLE config DROP COLUMN cert_autocolectinformation", conn).ExecuteNonQuery();
-                }
+                Sql(amb, "ALTER TABLE config DROP COLUMN cert_ignorechainerror; ALTER TABLE config DROP COLUMN cert_autocolectinformation");
                 Chama("VerificaDB");
                 Assert.Equal("N", Configuracoes.PegaVerificaBase());
                 var colunas = SQLiteHelper.ExecuteDataSet(SQLiteHelper.CONN_STRING, System.Data.CommandType.Text, "SELECT * FROM config", null).Tables[0].Columns;
                 Assert.True(colunas.Contains("CERT_IGNORECHAINERROR") && colunas.Contains("CERT_AUTOCOLECTINFORMATION"));
+
+                // A failed upgrade shows its error and keeps S, so it is tried again at the next start.
+                Configuracoes.SetaVerificaBase("S");
+                Sql(amb, "DROP TABLE config");
+                var caixas = Telas.Caixas(() => Chama("VerificaDB"));
+                Assert.Contains("no such table: CONFIG", Assert.Single(caixas));
+                Assert.Equal("S", Configuracoes.PegaVerificaBase());
             }
+        }
+
+        [Fact]
+        public void NovaChave_RecusaChaveESenhaInvalidasEGravaAValida()
+        {
+            using (new Ambiente())
+            {
+                var form = new frmNovoUsu();
+                TextBox chave = Telas.Campo<TextBox>(form, "txtChave"), senha = Telas.Campo<TextBox>(form, "txtSenha"), nome = Telas.Campo<TextBox>(form, "txtNome");
+                int gravadas = -1;
+                var caixas = Telas.Mostra(form,
+                    () => { senha.Text = "senha123"; nome.Text = "Laboratório"; Telas.Clica(form, "OK"); },
+                    () => { chave.Text = "CHAVE1"; senha.Text = "123"; Telas.Clica(form, "OK"); },
+                    () => { gravadas = new Login().ObterListaDeLogin().Count; senha.Text = "senha123"; Telas.Clica(form, "OK"); });
+
+                Assert.Equal(new[] { "Chave inválida. Use apenas letras, números, '.', '-' e '_'.", "A senha deve ter 6 caracteres no mínimo." }, caixas);
+                Assert.Equal(0, gravadas);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                var lida = new Login().ObterLoginPeloChave("CHAVE1");
+                Assert.Equal(new[] { "senha123", "Laboratório" }, new[] { lida.Senha, lida.Nome });
+            }
+        }
+
+        [Fact]
+        public void Acesso_RecusaSenhaErradaEEntraPeloServico()
+        {
+            using (new Ambiente())
+            {
+                string chave = "ACE" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                ServicoTests.Conta(chave);
+                new Login().Incluir(new LoginInfo(0, chave, "senha123", "Laboratório"));
+                frmPrincipal.LoginAtivo = null;
+                var acesso = new frmAcesso();
+                var senha = Telas.Campo<TextBox>(acesso, "txtSenha");
+                var caixas = Telas.Mostra(acesso,
+                    () => { senha.Text = "errada1"; Telas.Clica(acesso, "Entrar"); },
+                    () => { senha.Text = "senha123"; Telas.Clica(acesso, "Entrar"); });
+
+                Assert.Equal(new[] { "Senha inválida." }, caixas);
+                Assert.True(acesso.autenticado);
+                Assert.Equal(chave, frmPrincipal.LoginAtivo.Chave);
+                Assert.NotEqual("", frmPrincipal.LoginAtivo.Cripto);
+            }
+        }
+
+        [Fact]
+        public void Principal_PerfisConfiguracaoLogVersaoESenha()
+        {
+            using (var amb = new Ambiente())
+            {
+                string chave = "PRI" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                ServicoTests.Conta(chave);
+                new Login().Incluir(new LoginInfo(0, chave, "senha123", "Laboratório"));
+                var login = new Login().ObterLoginPeloChave(chave);
+                int idLaudos = new Perfil().Incluir(new PerfilInfo(0, "LAUDOS")), idOutro = new Perfil().Incluir(new PerfilInfo(0, "OUTRO"));
+                var cfg = new ConfigInfo { Id = login.Id, IdPerfil = idLaudos };
+                foreach (var propriedade in typeof(ConfigInfo).GetProperties().Where(p => p.PropertyType == typeof(string)))
+                    propriedade.SetValue(cfg, "");
+                new Config().Incluir(cfg);
+                string origem = amb.Sub("ORIGEM");
+                foreach (string nome in new[] { "A.pdf", "B.pdf", "C.pdf" })
+                    File.WriteAllText(Path.Combine(origem, nome), "%PDF");
+                var log = new Log();
+                log.Incluir(new LogInfo(0, login.Id, idLaudos, DateTime.Now, "Cert", "A.pdf", "SIGN", ""));
+                log.Incluir(new LogInfo(0, login.Id, idLaudos, DateTime.Now, "Cert", "B.pdf", "ERRO", "falhou"));
+                log.Incluir(new LogInfo(0, login.Id, idLaudos, DateTime.Now, "Cert", "C.pdf", "SIGN", ""));
+                // Incluir dates every row today: this one is moved back ten days.
+                SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, System.Data.CommandType.Text, "UPDATE log SET data = @data WHERE arquivo = 'C.pdf'",
+                    new SQLiteParameter("@data", System.Data.DbType.DateTime) { Value = DateTime.Today.AddDays(-10) });
+                log.Incluir(new LogInfo(0, login.Id, idOutro, DateTime.Now, "Cert", "D.pdf", "SIGN", ""));
+                string versao = Path.Combine(ServicoTests.Dados, "versao.txt");
+                File.WriteAllText(versao, "9.9.9.9\n");
+
+                frmPrincipal.LoginAtivo = login;
+                var janela = frmPrincipal.GetInstance();
+                var rotulo = Telas.Campo<Label>(janela, "lblNumArq");
+                string documentos = "", documentosNovo = "";
+                string[] logs = null;
+                bool criado = false;
+                Action novoPerfil = () =>
+                {
+                    var pergunta = Application.OpenForms.Cast<Form>().First(f => f.Text == "Novo perfil");
+                    pergunta.Controls.OfType<TextBox>().Single().Text = "NOVO";
+                    Telas.Clica(pergunta, "OK");
+                };
+                List<string> caixas;
+                try
+                {
+                    caixas = Telas.Mostra(janela,
+                        () => { ((ConfigInfo)Telas.Campo<PropertyGrid>(janela, "pgConfig").SelectedObject).PathOrigem = origem; Telas.Clica(janela, "Salvar configuração"); },
+                        () => { Telas.Clica(janela, "Atualizar"); documentos = rotulo.Text; },
+                        () =>
+                        {
+                            Telas.Campo<DateTimePicker>(janela, "dtpInicio").Value = DateTime.Today.AddDays(-5);
+                            Telas.Campo<DateTimePicker>(janela, "dtpFim").Value = DateTime.Today;
+                            Telas.Clica(janela, "Pesquisar");
+                            logs = Telas.Campo<ListView>(janela, "lvLog").Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray();
+                        },
+                        () => Telas.Clica(janela, "Verificar atualização"),
+                        () => { Telas.Campo<TextBox>(janela, "txtNovaSenha").Text = "nova123"; Telas.Clica(janela, "Alterar senha"); },
+                        () => Telas.Clica(janela, "Novo perfil"),
+                        novoPerfil,
+                        () => { criado = new Perfil().ExistePerfil("NOVO"); documentosNovo = rotulo.Text; Telas.Clica(janela, "Novo perfil"); },
+                        novoPerfil,
+                        () => Telas.Clica(janela, "Excluir perfil"));
+                }
+                finally
+                {
+                    File.WriteAllText(versao, "1.0.0.0\n");
+                    janela.Dispose();
+                }
+
+                Assert.Equal(4, caixas.Count);
+                Assert.Equal("Configuração salva.", caixas[0]);
+                Assert.StartsWith("Já está disponível uma nova versão do Assina SeldeTia", caixas[1]);
+                Assert.Equal(new[] { "Senha alterada.", "Já existe um perfil com este nome." }, caixas.Skip(2));
+                Assert.Equal(origem, Config.GetConfig(login.Id, idLaudos).PathOrigem);
+                Assert.Equal("3 Documentos a Assinar", documentos);
+                Assert.Equal(new[] { "A.pdf" }, logs);
+                Assert.Equal("nova123", new Login().ObterLoginPeloID(login.Id).Senha);
+                Assert.True(criado);
+                Assert.Equal("0 Documentos a Assinar", documentosNovo);
+                Assert.False(new Perfil().ExistePerfil("NOVO"));
+            }
+        }
+
+        [Fact]
+        public void Splash_StatusDoMainEFechamento()
+        {
+            frmSplash.ShowSplashScreen();
+            var splash = (frmSplash)typeof(frmSplash).GetField("_form", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.True(splash.InvokeRequired);
+            frmSplash.SetStatus("Verificando base de dados...");
+            Assert.Equal("Verificando base de dados...", (string)splash.Invoke(new Func<string>(() => Telas.Campo<Label>(splash, "lblStatus").Text)));
+            frmSplash.CloseForm();
+            Assert.True(splash.IsDisposed);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace AssinaSeldeTiaTests
     /// </summary>
     public class ServicoTests
     {
-        private static string Dados => Environment.GetEnvironmentVariable("SERVICOWS_DADOS") ?? Path.Combine(Path.GetTempPath(), "servicows");
+        internal static string Dados => Environment.GetEnvironmentVariable("SERVICOWS_DADOS") ?? Path.Combine(Path.GetTempPath(), "servicows");
 
         internal static LoginInfo Conta(string chave)
         {
