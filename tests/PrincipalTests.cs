@@ -121,21 +121,14 @@ namespace AssinaSeldeTiaTests
             }
         }
 
-        private static void Sql(Ambiente amb, string sql)
-        {
-            using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(amb.Pasta, "SLAssina.sqlite")))
-            {
-                conn.Open();
-                new SQLiteCommand(sql, conn).ExecuteNonQuery();
-            }
-        }
+        private static void Sql(string sql) => SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, System.Data.CommandType.Text, sql);
 
         [Fact]
         public void Principal_VerificaDB_AtualizaEVoltaParaN_FalhaMantemS()
         {
-            using (var amb = new Ambiente("S"))
+            using (new Ambiente("S"))
             {
-                Sql(amb, "ALTER TABLE config DROP COLUMN cert_ignorechainerror; ALTER TABLE config DROP COLUMN cert_autocolectinformation");
+                Sql("ALTER TABLE config DROP COLUMN cert_ignorechainerror; ALTER TABLE config DROP COLUMN cert_autocolectinformation");
                 Chama("VerificaDB");
                 Assert.Equal("N", Configuracoes.PegaVerificaBase());
                 var colunas = SQLiteHelper.ExecuteDataSet(SQLiteHelper.CONN_STRING, System.Data.CommandType.Text, "SELECT * FROM config", null).Tables[0].Columns;
@@ -143,7 +136,7 @@ namespace AssinaSeldeTiaTests
 
                 // A failed upgrade shows its error and keeps S, so it is tried again at the next start.
                 Configuracoes.SetaVerificaBase("S");
-                Sql(amb, "DROP TABLE config");
+                Sql("DROP TABLE config");
                 var caixas = Telas.Caixas(() => Chama("VerificaDB"));
                 Assert.Contains("no such table: CONFIG", Assert.Single(caixas));
                 Assert.Equal("S", Configuracoes.PegaVerificaBase());
