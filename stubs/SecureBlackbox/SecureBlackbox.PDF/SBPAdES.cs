@@ -52,7 +52,7 @@ namespace SBPAdES
             if (TSPClient != null)
             {
                 var si = cms.GetSignerInfos().GetSigners()[0];
-                byte[] token = TSPClient.RequestTimestampToken(DigestUtilities.CalculateDigest("SHA-256", si.GetSignature()));
+                byte[] token = TSPClient.RequestTimestampToken(si.GetSignature());
                 var naoAssinados = new Org.BouncyCastle.Asn1.Cms.AttributeTable(new Asn1EncodableVector(new Org.BouncyCastle.Asn1.Cms.Attribute(
                     PkcsObjectIdentifiers.IdAASignatureTimeStampToken, new DerSet(Asn1Object.FromByteArray(token)))));
                 cms = CmsSignedData.ReplaceSigners(cms, new SignerInformationStore(SignerInformation.ReplaceUnsignedAttributes(si, naoAssinados)));

@@ -107,7 +107,7 @@ namespace SBPDF
             _doc = doc;
             _saida = saida;
             var w = s.WidgetProps;
-            int pagina = Math.Max(0, Math.Min(s.Page, doc.PageCount - 1));
+            int pagina = s.Page;
             double larg = w.Width > 0 ? w.Width : 200, alt = w.Height > 0 ? w.Height : 60;
             if (w.AutoSize)
                 using (var m = XGraphics.CreateMeasureContext(new XSize(larg, alt), XGraphicsUnit.Point, XPageDirection.Downwards))
@@ -295,7 +295,7 @@ namespace SBPDFSecurity
 
     /// <summary>
     /// Signs with the first certificate of CertStorage that has a private key: a detached
-    /// SHA-256 CMS with signing-certificate-v2 and every certificate of the storage.
+    /// CMS over the HashAlgorithm digest with signing-certificate-v2 and every certificate of the storage.
     /// </summary>
     public class TElPDFPublicKeySecurityHandler : SBPDF.TElPDFSecurityHandler
     {
@@ -323,7 +323,7 @@ namespace SBPDFSecurity
                 new Org.BouncyCastle.Asn1.Cms.Attribute(CmsAttributes.SigningTime, new DerSet(new Time(hora)))
             };
             var gerador = new CmsSignedDataGenerator();
-            gerador.AddSigner(cert.BcPrivateKey, cert.BcCertificate, CmsSignedGenerator.DigestSha256,
+            gerador.AddSigner(cert.BcPrivateKey, cert.BcCertificate, DigestUtilities.GetObjectIdentifier(SBConstants.__Global.NomeDigest(HashAlgorithm)).Id,
                 new DefaultSignedAttributeTableGenerator(new AttributeTable(atributos)), null);
             var certs = Enumerable.Range(0, CertStorage.Count).Select(i => CertStorage.get_Certificates(i).BcCertificate).Where(c => c != null).ToList();
             gerador.AddCertificates(CollectionUtilities.CreateStore(certs));

@@ -258,7 +258,7 @@ namespace SBXMLAdESIntf
             assinadas.SetAttribute("Id", Assinador.Id + "-SignedProperties");
             var ssp = Novo(assinadas, "SignedSignatureProperties");
             Novo(ssp, "SigningTime", XmlConvert.ToString(SigningTime, XmlDateTimeSerializationMode.Local));
-            var cert = SigningCertificates?.Count > 0 ? SigningCertificates.get_Certificates(0) : (Assinador.KeyData as SBXMLSec.TElXMLKeyInfoX509Data)?.Certificate;
+            var cert = SigningCertificates?.Count > 0 ? SigningCertificates.get_Certificates(0) : null;
             if (cert?.BcCertificate == null) return;
             var c = Novo(Novo(ssp, "SigningCertificate"), "Cert");
             var digest = Novo(c, "CertDigest");
@@ -276,7 +276,7 @@ namespace SBXMLAdESIntf
             try
             {
                 var valor = (XmlElement)assinatura.GetElementsByTagName("SignatureValue", SignedXml.XmlDsigNamespaceUrl)[0];
-                token = TSPClient.RequestTimestampToken(DigestUtilities.CalculateDigest("SHA-256", SBXMLSig.TElXMLSigner.Canonico(valor, contexto)));
+                token = TSPClient.RequestTimestampToken(SBXMLSig.TElXMLSigner.Canonico(valor, contexto));
             }
             catch when (IgnoreTimestampFailure) { return; }
             var qp = assinatura.GetElementsByTagName("QualifyingProperties", Ns)[0];

@@ -23,7 +23,7 @@ namespace SBTSPClient
     {
         public int HashAlgorithm { get; set; } = 0x7101;
 
-        internal virtual byte[] RequestTimestampToken(byte[] sha256Digest) =>
+        internal virtual byte[] RequestTimestampToken(byte[] dados) =>
             throw new Exception("Cliente de carimbo de tempo não suportado.");
     }
 }
@@ -35,11 +35,12 @@ namespace SBHTTPTSPClient
         public SBHTTPSClient.TElHTTPSClient HTTPClient { get; set; }
         public string URL { get; set; } = "";
 
-        internal override byte[] RequestTimestampToken(byte[] sha256Digest)
+        internal override byte[] RequestTimestampToken(byte[] dados)
         {
             var gerador = new TimeStampRequestGenerator();
             gerador.SetCertReq(true);
-            var pedido = gerador.Generate(TspAlgorithms.Sha256, sha256Digest, new BigInteger(64, new SecureRandom()));
+            string hash = SBConstants.__Global.NomeDigest(HashAlgorithm);
+            var pedido = gerador.Generate(DigestUtilities.GetObjectIdentifier(hash).Id, DigestUtilities.CalculateDigest(hash, dados), new BigInteger(64, new SecureRandom()));
             byte[] corpo = pedido.GetEncoded(), resposta;
             try
             {

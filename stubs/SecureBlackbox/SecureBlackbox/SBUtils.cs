@@ -70,7 +70,13 @@ namespace SBConstants
 {
     public static class __Global
     {
-        public const int SB_ALGORITHM_DGST_SHA256 = 0x7101;
+        public const int SB_ALGORITHM_DGST_SHA1 = 0x7101;
+        public const int SB_ALGORITHM_DGST_SHA256 = 0x7104;
+
+        // The BouncyCastle digest name of a hash algorithm constant.
+        internal static string NomeDigest(int algoritmo) =>
+            algoritmo == SB_ALGORITHM_DGST_SHA1 ? "SHA-1" : algoritmo == SB_ALGORITHM_DGST_SHA256 ? "SHA-256"
+            : throw new Exception("Algoritmo de hash não suportado: " + algoritmo);
     }
 }
 
