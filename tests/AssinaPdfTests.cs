@@ -86,6 +86,7 @@ namespace AssinaSeldeTiaTests
             var certBc = cms.GetCertificates().EnumerateMatches(signer.SignerID).Single();
             Assert.Equal(cert.BcCertificate, certBc);
             Assert.True(signer.Verify(certBc));
+            Assert.Equal(CmsSignedGenerator.DigestSha256, signer.DigestAlgOid);
             Assert.NotNull(signer.SignedAttributes[PkcsObjectIdentifiers.IdAASigningCertificateV2]);
 
             int inicio = texto.LastIndexOf("<<", br[1], StringComparison.Ordinal);

@@ -109,9 +109,15 @@ namespace AssinaSeldeTiaTests
                 login.AlterarSenha(info);
                 Assert.Equal("nova123", login.ObterLoginPeloID(info.Id).Senha);
 
+                login.Incluir(new LoginInfo(0, "CHAVE2", "senha123", "Outro"));
+                var outro = login.ObterLoginPeloChave("CHAVE2");
+                int idC = perfil.Incluir(new PerfilInfo(0, "C"));
+                new Config().Incluir(NovaConfig(outro.Id, idC));
+
                 login.ExcluirUsuario(info);
-                Assert.Empty(login.ObterListaDeLogin());
-                Assert.Empty(perfil.ObterListaDePerfil());
+                Assert.Equal(new[] { "CHAVE2" }, login.ObterListaDeLogin().Select(l => l.Chave));
+                Assert.Equal(new[] { "C" }, perfil.ObterListaDePerfil().Select(p => p.Nome));
+                Assert.NotNull(Config.GetConfig(outro.Id, idC));
                 Assert.Null(Config.GetConfig(info.Id, idB));
                 Assert.Empty(new Log().ObterListaDeLogs(info.Id, idA, "SIGN", DateTime.Today, DateTime.Today));
             }
@@ -172,6 +178,21 @@ namespace AssinaSeldeTiaTests
                 Assert.Empty(lista.Items);
                 Assert.Equal("0 Documentos a Assinar", rotulo.Text);
                 File.SetAttributes(Path.Combine(origem, "c.pdf"), FileAttributes.Normal);
+            }
+        }
+
+        [Fact]
+        public void CarregaXML_RaizDesconhecida_Recusa()
+        {
+            using (var amb = new Ambiente())
+            {
+                string arquivo = Path.Combine(amb.Pasta, "outro.xml");
+                File.WriteAllText(arquivo, "<outro/>");
+                var args = new object[] { arquivo, new ListViewItem(), "" };
+                var carrega = typeof(CarregaArquivos).Assembly.GetType("AssinaSeldeTiaCore.Services.CarregaXML").GetMethod("CarregaInsereRSExame");
+                Assert.False((bool)carrega.Invoke(null, args));
+                Assert.Equal("Estrutura do arquivo invalida.", args[2]);
+                Assert.Single(((ListViewItem)args[1]).SubItems);
             }
         }
 

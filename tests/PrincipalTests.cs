@@ -49,6 +49,8 @@ namespace AssinaSeldeTiaTests
         {
             Assert.Equal(new[] { "Alfa.pdf", "beta.pdf", "gama.pdf" }, Ordena(2, ListViewColumnSorter.ColumnDataType.LCInteger, SortOrder.Ascending));
             Assert.Equal(new[] { "gama.pdf", "beta.pdf", "Alfa.pdf" }, Ordena(2, ListViewColumnSorter.ColumnDataType.LCInteger, SortOrder.Descending));
+            var semUnidade = new ListViewColumnSorter { SortDataType = ListViewColumnSorter.ColumnDataType.LCInteger, Order = SortOrder.Ascending };
+            Assert.True(semUnidade.Compare(new ListViewItem("5"), new ListViewItem("12")) < 0);
         }
 
         [Fact]

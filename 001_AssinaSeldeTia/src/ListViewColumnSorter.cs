@@ -96,7 +96,7 @@ namespace AssinaSeldeTia
             else if (intColumnDataType == ColumnDataType.LCInteger)
             {
                 // Only the text before the first space is compared as a number, so "12 KB" sorts
-                // as 12. With no space, or a space in first position, the value is taken as empty.
+                // as 12. With no space, or a space in first position, the whole text is the number.
                 string st1;
                 string st2;
                 if (listviewX.SubItems[ColumnToSort].Text.IndexOf(' ') > 0)
@@ -105,7 +105,7 @@ namespace AssinaSeldeTia
                 }
                 else
                 {
-                    st1 = "";
+                    st1 = listviewX.SubItems[ColumnToSort].Text;
                 }
 
                 if (listviewY.SubItems[ColumnToSort].Text.IndexOf(' ') > 0)
@@ -114,7 +114,7 @@ namespace AssinaSeldeTia
                 }
                 else
                 {
-                    st2 = "";
+                    st2 = listviewY.SubItems[ColumnToSort].Text;
                 }
 
                 // Calculate correct return value based on object comparison

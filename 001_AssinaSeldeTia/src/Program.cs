@@ -167,7 +167,7 @@ namespace AssinaSeldeTia
         {
             string os = Environment.OSVersion.ToString();
             bool rst = false;
-            if (os.IndexOf("Microsoft Windows NT 4.0") > 0)
+            if (os.IndexOf("Microsoft Windows NT 4.0") >= 0)
             {
                 return rst;
             }

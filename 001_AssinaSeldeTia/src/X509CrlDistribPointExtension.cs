@@ -45,11 +45,11 @@ namespace AssinaSeldeTia
             {
                 if (fim > ini)
                 {
-                    _CrlDistribPoint = myAsn.Format(false).Trim().Substring(ini + 5, fim - (ini + 4));
+                    _CrlDistribPoint = myAsn.Format(false).Trim().Substring(ini + 4, fim - (ini + 4));
                 }
                 else
                 {
-                    _CrlDistribPoint = myAsn.Format(false).Trim().Substring(ini + 5);
+                    _CrlDistribPoint = myAsn.Format(false).Trim().Substring(ini + 4);
                 }
             }
             else

@@ -117,7 +117,7 @@ namespace AssinaSeldeTiaCore
             PAdESHandler.PAdESSignatureType = TSBPAdESSignatureType.pastBasic;
             // The same hash algorithm constant is used for the signature and for the time stamp
             // request below.
-            PAdESHandler.HashAlgorithm = 0x7101;
+            PAdESHandler.HashAlgorithm = SBConstants.__Global.SB_ALGORITHM_DGST_SHA256;
             PAdESHandler.CustomName = "Adobe.PPKMS";
             PAdESHandler.AutoCollectRevocationInfo = _config.CertAutoColectInformation;
             PAdESHandler.IgnoreChainValidationErrors = _config.CertIgnoreChainError;
@@ -147,7 +147,7 @@ namespace AssinaSeldeTiaCore
 
                 m_TspClient.HTTPClient = HttpClient;
                 m_TspClient.URL = _config.CarimboTempoUrl;
-                m_TspClient.HashAlgorithm = 0x7101;
+                m_TspClient.HashAlgorithm = SBConstants.__Global.SB_ALGORITHM_DGST_SHA256;
                 PAdESHandler.TSPClient = m_TspClient;
             }
             else
@@ -196,7 +196,9 @@ namespace AssinaSeldeTiaCore
                         // happen.
                         if (pdfDoc.Encrypted)
                         {
+                            pdfDoc.Close(false);
                             documentStream.Close();
+                            File.Delete(TempFile);
                             MessageBox.Show("O documento está protegido por senha e não pode ser assinado.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                             return;
                         }
@@ -322,13 +324,13 @@ namespace AssinaSeldeTiaCore
 
                             Signature.WidgetProps.SignerCaption = String.Format("Assinado por: {0}", RetornaResponsavel(Cert.Extensions.SubjectAlternativeName));
 
-                            // Page option 0 is the first page and 1 is PageInfoCount. Option 2
+                            // Page option 0 is the first page and 1 is the last one. Option 2
                             // shows the box on every page. Any other value leaves the library
                             // default.
                             if (_config.AssinaturaPagina == 0)
                                 Signature.Page = 0;
                             else if (_config.AssinaturaPagina == 1)
-                                Signature.Page = pdfDoc.PageInfoCount;
+                                Signature.Page = pdfDoc.PageInfoCount - 1;
                             else if (_config.AssinaturaPagina == 2)
                                 Signature.WidgetProps.ShowOnAllPages = true;
                         }
@@ -373,6 +375,8 @@ namespace AssinaSeldeTiaCore
                         catch (Exception ex2)
                         {
                             AssinaSeldeTiaCore.Util.LogApp.GeraLogErro(_logininfo, Cert.SubjectName.CommonName, item.Tag.ToString(), ex2.Message);
+                            documentStream.Close();
+                            File.Delete(TempFile);
                             // Rethrowing stops the remaining items. The outer catch wraps the
                             // error again with an "Erro:" prefix.
                             throw new Exception(ex2.Message + " - " + ex2.StackTrace);

@@ -180,16 +180,18 @@ namespace AssinaSeldeTiaCore
                         httpsclient = new TElHTTPSClient();
                         tspclient.HTTPClient = httpsclient;
                         tspclient.URL = config.CarimboTempoUrl;
-                        tspclient.HashAlgorithm = 28929;
+                        tspclient.HashAlgorithm = SBConstants.__Global.SB_ALGORITHM_DGST_SHA256;
                         adesSigner.TSPClient = tspclient;
                         // A failed timestamp request is not ignored, so signing does not complete
                         // without the timestamp.
                         adesSigner.IgnoreTimestampFailure = false;
                     }
+                    if (X509Key.Certificate != null)
+                        certCollection.Add(X509Key.Certificate, false);
                     adesSigner.SigningCertificates = certCollection;
 
 
-                    adesSigner.SigningTime = DateTime.Now;
+                    adesSigner.SigningTime = DateTime.UtcNow;
                     adesSigner.Generate();
                 }
                 // Reference digests must exist before the signature value is generated, since the

@@ -98,8 +98,8 @@ namespace AssinaSeldeTiaCore
 
         private void CompressWithDoctit(String originalFile, String compressedFile)
         {
-            // Any failure is swallowed; Execute then restores the original when no output file
-            // exists.
+            // Any failure is swallowed and a partly written output removed; Execute then restores
+            // the original when no output file exists.
             try
             {
                 using (PdfDocument pdf = new PdfDocument(originalFile))
@@ -144,7 +144,7 @@ namespace AssinaSeldeTiaCore
             }
             catch
             {
-
+                File.Delete(compressedFile);
             }
         }
     }

@@ -286,10 +286,8 @@ namespace AssinaSeldeTiaLIS
             {
                 FileInfo fInfo = new FileInfo(file);
 
-                // Compares the whole attribute set, so only a file whose sole attribute is
-                // ReadOnly is skipped. A read-only file that also has Archive or another flag set
-                // is still listed.
-                if (fInfo.Attributes != FileAttributes.ReadOnly)
+                // A read-only file is skipped, whatever other attributes it has.
+                if ((fInfo.Attributes & FileAttributes.ReadOnly) == 0)
                 {
                     ListViewItem item = new ListViewItem();
                     item.Tag = fInfo.FullName;
@@ -335,7 +333,7 @@ namespace AssinaSeldeTiaLIS
 
             FileInfo fInfo = new FileInfo(fileName);
 
-            if (fInfo.Attributes == FileAttributes.ReadOnly)
+            if ((fInfo.Attributes & FileAttributes.ReadOnly) != 0)
             {
                 throw new Exception("Arquivo somente para Leitura!");
             }
@@ -368,6 +366,7 @@ namespace AssinaSeldeTiaLIS
                 formPass.ShowDialog();
                 if (formPass.DialogResult == DialogResult.Cancel)
                 {
+                    formPass.Dispose();
                     throw new Exception("A senha do certificado não foi informada!");
                 }
 

@@ -22,7 +22,7 @@ namespace AssinaSeldeTiaCore.DAO
         private const string DELETE_LOGIN = "DELETE FROM login WHERE id=@id";
         private const string DELETE_LOG = "DELETE FROM log WHERE id=@id";
         private const string DELETE_CONFIG = "DELETE FROM config WHERE id=@id";
-        private const string DELETE_PERFIL = "DELETE FROM perfil";
+        private const string DELETE_PERFIL = "DELETE FROM perfil WHERE id NOT IN (SELECT id_perfil FROM config)";
 
         #endregion Queries
 

@@ -75,9 +75,8 @@ namespace AssinaSeldeTiaCore.Services
                 {
                     ListViewItem lv = new ListViewItem();
 
-                    // This is an equality test, not a flag test: only files whose attributes are
-                    // exactly ReadOnly are skipped.
-                    if (file.Attributes == System.IO.FileAttributes.ReadOnly)
+                    // A read-only file is skipped, whatever other attributes it has.
+                    if ((file.Attributes & System.IO.FileAttributes.ReadOnly) != 0)
                     {
                         quantdiretorio++;
                         continue;

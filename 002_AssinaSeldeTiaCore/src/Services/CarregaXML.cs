@@ -60,6 +60,11 @@ namespace AssinaSeldeTiaCore.Services
                     item.SubItems.Add(insereranode.Attributes["codigose"].Value);
                     item.SubItems.Add(insereranode.Attributes["codigors"].Value);
                 }
+                else
+                {
+                    erro = "Estrutura do arquivo invalida.";
+                    return false;
+                }
 
                 FileInfo file = new FileInfo(nomeCompleto);
                 // This loader shows UTC; the other loaders show local write time.
