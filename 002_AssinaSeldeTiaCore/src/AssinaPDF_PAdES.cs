@@ -189,7 +189,16 @@ namespace AssinaSeldeTiaCore
 
                         // The document takes ownership of the security handlers it activates.
                         pdfDoc.OwnActivatedSecurityHandlers = true;
-                        pdfDoc.Open(documentStream);
+                        try
+                        {
+                            pdfDoc.Open(documentStream);
+                        }
+                        catch
+                        {
+                            documentStream.Close();
+                            File.Delete(TempFile);
+                            throw;
+                        }
 
                         // An encrypted PDF stops the whole run, not just this item. Documents
                         // already signed stay signed, and the counter update below does not
