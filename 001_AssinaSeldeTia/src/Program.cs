@@ -203,7 +203,9 @@ namespace AssinaSeldeTia
             string os = Environment.OSVersion.ToString();
             // The task is created before the OS check, so on NT 4.0 it is returned with no program
             // or settings filled in.
-            Task t = new ScheduledTasks("\\\\" + Environment.MachineName).CreateTask("Auto Assina");
+            ScheduledTasks st = new ScheduledTasks("\\\\" + Environment.MachineName);
+            Task t = st.CreateTask("Auto Assina");
+            st.Dispose();
             if (os.IndexOf("Microsoft Windows NT 4.0") < 0)
             {
                 t.Priority = System.Diagnostics.ProcessPriorityClass.High;
