@@ -63,7 +63,7 @@ namespace AssinaSeldeTiaCore
 
                         this.lblStatus.Text = "Compactando arquivo " + item.SubItems[1].Text + "...";
 
-                        CompressWithDoctit(pathArquivo, nomeArquivo);
+                        CompressWithDocotic(pathArquivo, nomeArquivo);
 
                         // If there is no output or it is larger, the original is copied back. For
                         // example, 500 KB in and 620 KB out keeps the 500 KB file.
@@ -96,7 +96,7 @@ namespace AssinaSeldeTiaCore
             }
         }
 
-        private void CompressWithDoctit(String originalFile, String compressedFile)
+        private void CompressWithDocotic(String originalFile, String compressedFile)
         {
             // Any failure is swallowed and a partly written output removed; Execute then restores
             // the original when no output file exists.
