@@ -66,7 +66,7 @@ namespace AssinaSeldeTiaCore
                 {
                     // The new Id is written into the caller's document, as SL_FORMATO is above, so
                     // both changes remain even if signing later fails.
-                    elem.SetAttribute("Id", SBStrUtils.__Global.IntToStr((long)SBRandom.__Global.SBRndGenerate(uint.MaxValue)));
+                    elem.SetAttribute("Id", SBStrUtils.__Global.IntToStr(SBRandom.__Global.SBRndGenerate(uint.MaxValue)));
                     Ref.URI = "#" + elem.GetAttribute("Id");
                 }
             }

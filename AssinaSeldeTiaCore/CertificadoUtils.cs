@@ -175,13 +175,13 @@ namespace AssinaSeldeTiaCore
         /// </summary>
         public static TElX509Certificate CarregaCertificado(bool IsCertificadoPFX, ListView lvCertificados, string CertificadoPfxFile, string SenhaPfxFile)
         {
-            TElX509Certificate _cert = new TElX509Certificate((TSBComponentBase)null);
+            TElX509Certificate _cert = new TElX509Certificate(null);
 
             if (IsCertificadoPFX == true)
             {
                 try
                 {
-                    _cert = new TElX509Certificate((TSBComponentBase)null);                    
+                    _cert = new TElX509Certificate(null);                    
                     // A nonzero result becomes the exception message; codes not listed in
                     // ErroLoadFromFileAuto give an empty message.
                     int res = _cert.LoadFromFileAuto(CertificadoPfxFile, SenhaPfxFile);
