@@ -85,8 +85,7 @@ namespace AssinaSeldeTia
                 frmSplash.CloseForm();
 
                 Login login1 = new Login();
-                List<LoginInfo> st1 = new List<LoginInfo>();
-                st1 = login1.ObterListaDeLogin();
+                List<LoginInfo> st1 = login1.ObterListaDeLogin();
                 // With no users registered, the first one must be created. Cancelling that form
                 // ends the program.
                 if (st1.Count == 0)

@@ -42,10 +42,9 @@ namespace AssinaSeldeTia
             // way as the source certificate's data.
             System.Security.Cryptography.AsnEncodedData myAsn = new System.Security.Cryptography.AsnEncodedData(extension.Oid, extension.RawData);
             //pega a parte da extensão  que deseja
-            string ini = myAsn.Format(false).Trim().ToUpper();
             // Upper-casing gives identifiers a single letter case, so two identifiers can be
             // matched by plain string equality.
-            _SKI = ini;
+            _SKI = myAsn.Format(false).Trim().ToUpper();
         }
 
         #endregion Constructor

@@ -414,7 +414,6 @@ namespace AssinaSeldeTiaCore
 
         private bool LeDocumentoXml(string nomearq, string chave, ref string TokenValidacao, ref string erro)
         {
-            System.Globalization.CultureInfo _culture = new System.Globalization.CultureInfo("pt-BR");
             string Codigo = string.Empty;
 
             // The sidecar XML has the same name as the PDF, with .PDF replaced by .XML in

@@ -86,13 +86,12 @@ namespace AssinaSeldeTiaCore
                 assinador.References = xmlRefList;
                 assinador.KeyName = "";
                 assinador.IncludeKey = true;
-                var xd = Certificate;
                 // A certificate is used only when it has its private key. Otherwise the key file
                 // is loaded, so KeyFile must be set whenever no usable certificate is passed.
-                if (xd != null && xd.PrivateKeyExists)
+                if (Certificate != null && Certificate.PrivateKeyExists)
                 {
                     X509Key = new TElXMLKeyInfoX509Data(false);
-                    X509Key.Certificate = xd;
+                    X509Key.Certificate = Certificate;
                     X509Key.IncludeKeyValue = false;
                     X509Key.IncludeDataParams = 8;
                     assinador.KeyData = X509Key;

@@ -127,8 +127,6 @@ namespace AssinaSeldeTiaCore
         public static void AtualizaBase()
         {
             string str = "SELECT * FROM CONFIG";
-            var currentDataSet = new DataSet();
-            var col = new DataColumn();
 
             try
             {
@@ -151,15 +149,13 @@ namespace AssinaSeldeTiaCore
                 SetaVerificaBase("N");
                 return;
             }
-            catch (SQLiteException exception1)
+            catch (SQLiteException exception)
             {
-                var exception = exception1;
                 MessageBox.Show(
                     exception.TargetSite + " - " + exception.Message, "Erro");
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                var exception = exception2;
                 MessageBox.Show(
                     exception.TargetSite + " - " + exception.Message, "Erro");
             }
@@ -218,10 +214,6 @@ namespace AssinaSeldeTiaCore
                 textWriter.Close();
 
                 xDoc.Load(filename);
-                XmlElement root = xDoc.DocumentElement;
-
-                XmlElement oFieldElem = xDoc.CreateElement("Config");
-
 
                 // save everything down to a disk file
                 xDoc.Save(filename);

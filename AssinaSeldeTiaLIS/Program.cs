@@ -30,7 +30,6 @@ namespace AssinaSeldeTiaLIS
         {
             __Global.SetLicenseKey("<SECUREBLACKBOX_LICENSE_KEY>");
 
-			AssinaSeldeTiaCore.DAO.Config config = new AssinaSeldeTiaCore.DAO.Config();
             configInfo = new ConfigInfo();
             AssinaSeldeTiaCore.DAO.LoginInfo loginAtivo = new LoginInfo();
             Login login = new Login();            
@@ -71,7 +70,7 @@ namespace AssinaSeldeTiaLIS
                     lstPerfil = Perfil.ObterListaDePerfil();
 						  
                 }
-                else if (args[0].ToString() == "$AUTO$")
+                else if (args[0] == "$AUTO$")
                 {
                     // The "$AUTO$" mode turns off message boxes, so ExibeMensagemAlerta writes to
                     // the log instead of waiting for a user.
@@ -92,13 +91,13 @@ namespace AssinaSeldeTiaLIS
 	                  
 						  
                 }
-                else if (args[0].ToString().Contains("$"))
+                else if (args[0].Contains("$"))
                 {
                     // An argument of the form "key$profile" selects one client key and one named
                     // profile. Only the text before the first and second '$' is used; anything
                     // after a second '$' is ignored.
-                    string sKeyApp = args[0].ToString().Split('$')[0];
-                    string sPerfilEspecifico = args[0].ToString().Split('$')[1];
+                    string sKeyApp = args[0].Split('$')[0];
+                    string sPerfilEspecifico = args[0].Split('$')[1];
 						  
                     loginAtivo = login.ObterLoginPeloChave(sKeyApp);                    
                     PerfilInfo perfilEspecifico = Perfil.ObterPerfilPeloNome(sPerfilEspecifico);
@@ -111,7 +110,7 @@ namespace AssinaSeldeTiaLIS
 	                }
                 else
                 {
-                    string sKeyApp = args[0].ToString().Split('$')[0];
+                    string sKeyApp = args[0].Split('$')[0];
                     loginAtivo = login.ObterLoginPeloChave(sKeyApp);
                     lstPerfil = Perfil.ObterListaDePerfil();	
                 }
@@ -156,22 +155,19 @@ namespace AssinaSeldeTiaLIS
 					 
 
 					  //assinar todos os arquivos do diretorio
-					 string pathDir = args[1].ToString();
+					 string pathDir = args[1];
 					 if (pathDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
 					 {
-					     string pathNode = pathDir;
-
-                     if (!System.IO.Directory.Exists(pathNode))
-                         throw new Exception("Caminho '" + pathNode + "' não encontrado!");
+                     if (!System.IO.Directory.Exists(pathDir))
+                         throw new Exception("Caminho '" + pathDir + "' não encontrado!");
  
 
-						  CarregaArquivosPath(pathNode, listview);
+						  CarregaArquivosPath(pathDir, listview);
 					 }
 					 else
 					 //assinar um arquivo em especifico
 					 {
-					     string fileNode = pathDir;
-						  FileInfo fInfo = new FileInfo(fileNode);
+						  FileInfo fInfo = new FileInfo(pathDir);
 					     
                      if (!fInfo.Exists)
                          throw new Exception("Arquivo '" + fInfo.FullName + "' não existe!");
@@ -190,9 +186,8 @@ namespace AssinaSeldeTiaLIS
                      }
                      else
                          throw new Exception("Extensão do arquivo inválida!");
-						   fInfo = null;
 	                  
-                        CarregaArquivo(fileNode, listview);
+                        CarregaArquivo(pathDir, listview);
                     }
 
                 AssinaDocumento(loginAtivo, configInfo, listview);

@@ -49,8 +49,7 @@ namespace AssinaSeldeTiaCore.Services
                 _listview.Items.Clear();
                 ColunasListView.GetColunas(_listview);
 
-                ConfigInfo cfg = new ConfigInfo();
-                cfg = Config.GetConfig(_login.Id, _login.IdPerfil);
+                ConfigInfo cfg = Config.GetConfig(_login.Id, _login.IdPerfil);
                 // With no configuration, the list stays empty and the count shows 0.
                 if (cfg == null)
                 {

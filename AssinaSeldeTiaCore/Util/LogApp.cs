@@ -148,8 +148,6 @@ namespace AssinaSeldeTiaCore.Util
             sw.WriteLine(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - " + texto);
             sw.Flush();
             sw.Close();
-
-            f = null;
         }
     }
 }

@@ -236,7 +236,6 @@ namespace AssinaSeldeTiaCore.Util
             //Monto xml de exame
             IncluiNOrsexame(ref xmlDoc);
 
-            XmlNode xmlRootNode = xmlDoc.DocumentElement;
             return xmlDoc;
         }
 
