@@ -32,9 +32,9 @@ namespace AssinaSeldeTia
            LCString = 2
         }
         /// <summary>
-        /// A new enum value is 0, so a new sorter sorts as LCInteger until SortDataType is set.
+        /// A new sorter sorts as LCInteger until SortDataType is set.
         /// </summary>
-        ColumnDataType intColumnDataType = new ColumnDataType();
+        ColumnDataType ColumnDataTypeToSort = ColumnDataType.LCInteger;
         /// <summary>
         /// Class constructor.  Initializes various elements
         /// </summary>
@@ -69,7 +69,7 @@ namespace AssinaSeldeTia
 
             // Every branch returns 0 when Order is None, so items keep no defined order until
             // Ascending or Descending is set.
-            if (intColumnDataType == ColumnDataType.LCString)
+            if (ColumnDataTypeToSort == ColumnDataType.LCString)
             {
                 // Compare the two items
                 compareResult = ObjectCompare.Compare(listviewX.SubItems[ColumnToSort].Text, listviewY.SubItems[ColumnToSort].Text);
@@ -93,7 +93,7 @@ namespace AssinaSeldeTia
                     return 0;
                 }
             }
-            else if (intColumnDataType == ColumnDataType.LCInteger)
+            else if (ColumnDataTypeToSort == ColumnDataType.LCInteger)
             {
                 // Only the text before the first space is compared as a number, so "12 KB" sorts
                 // as 12. With no space, or a space in first position, the whole text is the number.
@@ -153,7 +153,7 @@ namespace AssinaSeldeTia
                     }
                 }
             }
-            else if (intColumnDataType == ColumnDataType.LCDate)
+            else if (ColumnDataTypeToSort == ColumnDataType.LCDate)
             {
                 // Dates are parsed with the current culture. Program only starts under pt-BR with
                 // dd/MM/yyyy, so "05/03/2024" is read as 5 March.
@@ -228,11 +228,11 @@ namespace AssinaSeldeTia
         {
             set
             {
-                intColumnDataType = value;
+                ColumnDataTypeToSort = value;
             }
             get
             {
-                return intColumnDataType;
+                return ColumnDataTypeToSort;
             }
         }
     }

@@ -40,8 +40,8 @@ namespace AssinaSeldeTia
                 }
                 // Passing true keeps the user's overrides from the regional settings, so this
                 // checks the date pattern actually in use.
-                CultureInfo p = new CultureInfo("pt-BR", true);
-                if (p.DateTimeFormat.ShortDatePattern != "dd/MM/yyyy")
+                CultureInfo cultura = new CultureInfo("pt-BR", true);
+                if (cultura.DateTimeFormat.ShortDatePattern != "dd/MM/yyyy")
                 {
                     MessageBox.Show("Configurações Regionais de Data invalida, use \"dd/MM/yyyy\"", "Atenção");
                     return;
@@ -84,11 +84,11 @@ namespace AssinaSeldeTia
                 System.Threading.Thread.Sleep(1000);
                 frmSplash.CloseForm();
 
-                Login login1 = new Login();
-                List<LoginInfo> st1 = login1.ObterListaDeLogin();
+                Login login = new Login();
+                List<LoginInfo> logins = login.ObterListaDeLogin();
                 // With no users registered, the first one must be created. Cancelling that form
                 // ends the program.
-                if (st1.Count == 0)
+                if (logins.Count == 0)
                 {
                     frmNovoUsu novousu = new frmNovoUsu();
                     novousu.Focus();
@@ -99,13 +99,13 @@ namespace AssinaSeldeTia
                     }
                 }
 
-                frmAcesso splash = new frmAcesso();
-                splash.Focus();
-                splash.ShowDialog();
+                frmAcesso acesso = new frmAcesso();
+                acesso.Focus();
+                acesso.ShowDialog();
                 
                 // Application.Run is reached only after a successful login, so the main form never
                 // opens without one.
-                if (splash.autenticado)
+                if (acesso.autenticado)
                 {
 
                     Application.Run(frmPrincipal.GetInstance());

@@ -516,8 +516,8 @@ namespace AssinaSeldeTiaCore
             try
             {
                 //Exclui todos os arquivos *.$$$ antes de ressaltar o arquivo de controle
-                foreach (var folder in Directory.EnumerateFiles(Path.GetDirectoryName(DestinationFileControle), "*.$$$"))
-                    File.Delete(folder);
+                foreach (var arquivo in Directory.EnumerateFiles(Path.GetDirectoryName(DestinationFileControle), "*.$$$"))
+                    File.Delete(arquivo);
 
                 //Cria o arquivo de controle
                 if (action == "CREATE")
@@ -582,8 +582,8 @@ namespace AssinaSeldeTiaCore
         {
             SBX509Ext.TElGeneralNames Names = Ext.Content;
             SBX509Ext.TElGeneralName AltName = null;
-            string str2 = "";
-            string valorarquivo = "";
+            string responsavel = "";
+            string valorHex = "";
 
             for (int i = 0; i <= (Names.Count - 1); i++)
             {
@@ -592,13 +592,13 @@ namespace AssinaSeldeTiaCore
                 {
                     if (SBStrUtils.__Global.OIDToStr(AltName.OtherName.OID) == "2.16.76.1.3.2")
                     {
-                        valorarquivo = BuildHexString(AltName.OtherName.Value);
-                        str2 = HexToASCII(valorarquivo);
+                        valorHex = BuildHexString(AltName.OtherName.Value);
+                        responsavel = HexToASCII(valorHex);
                     }
                 }
             }
 
-            return str2;
+            return responsavel;
         }
         private static string BuildHexString(byte[] St)
         {

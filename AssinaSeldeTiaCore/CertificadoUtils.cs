@@ -80,7 +80,7 @@ namespace AssinaSeldeTiaCore
                 return false;
             }
             bool isEndEntityCert = false;
-            bool hasDigitalSignatureOrNonRepudiationKeyUsageFlags = false;
+            bool hasDigitalSignatureAndNonRepudiationKeyUsageFlags = false;
             bool hasCRLDistributionPoints = false;
 
 
@@ -91,7 +91,7 @@ namespace AssinaSeldeTiaCore
 
             // Both flags are required; a certificate with only one of them fails the check below.
             if ((Extensions.KeyUsage.DigitalSignature && Extensions.KeyUsage.NonRepudiation))
-                hasDigitalSignatureOrNonRepudiationKeyUsageFlags = true;
+                hasDigitalSignatureAndNonRepudiationKeyUsageFlags = true;
 
             if (!Extensions.BasicConstraints.CA)
                 isEndEntityCert = true;
@@ -107,7 +107,7 @@ namespace AssinaSeldeTiaCore
                 return false;
             }
 
-            if (!hasDigitalSignatureOrNonRepudiationKeyUsageFlags)
+            if (!hasDigitalSignatureAndNonRepudiationKeyUsageFlags)
             {
                 sMsg.Append("Certificado '");
                 sMsg.Append(certificate.SubjectName.CommonName);

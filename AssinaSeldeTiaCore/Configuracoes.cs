@@ -126,22 +126,22 @@ namespace AssinaSeldeTiaCore
 
         public static void AtualizaBase()
         {
-            string str = "SELECT * FROM CONFIG";
+            string sqlConsulta = "SELECT * FROM CONFIG";
 
             try
             {
-                string str2 = "";
+                string sqlAltera = "";
                 // The presence of CERT_IGNORECHAINERROR is taken to mean both columns exist. The
                 // query returns the column set even when CONFIG has no rows.
                 if (SQLiteHelper
-                        .ExecuteDataSet(SQLiteHelper.CONN_STRING, CommandType.Text, str, null).Tables[0].Columns[
+                        .ExecuteDataSet(SQLiteHelper.CONN_STRING, CommandType.Text, sqlConsulta, null).Tables[0].Columns[
                             "CERT_IGNORECHAINERROR"] == null)
                 {
                     // SQLite's ALTER TABLE adds one column per statement, hence two calls.
-                    str2 = "ALTER TABLE config ADD CERT_IGNORECHAINERROR INTEGER";
-                    SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, CommandType.Text, str2, null);
-                    str2 = "ALTER TABLE config ADD CERT_AUTOCOLECTINFORMATION INTEGER";
-                    SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, CommandType.Text, str2, null);
+                    sqlAltera = "ALTER TABLE config ADD CERT_IGNORECHAINERROR INTEGER";
+                    SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, CommandType.Text, sqlAltera, null);
+                    sqlAltera = "ALTER TABLE config ADD CERT_AUTOCOLECTINFORMATION INTEGER";
+                    SQLiteHelper.ExecuteNonQuery(SQLiteHelper.CONN_STRING, CommandType.Text, sqlAltera, null);
                 }
 
                 // The INI flag is cleared only after the check succeeds. On an error a message is

@@ -35,7 +35,7 @@ namespace AssinaSeldeTiaLIS
             Login login = new Login();            
             List<LoginInfo> lstLoginInfo = new List<LoginInfo>();
             List<PerfilInfo> lstPerfil = new List<PerfilInfo>();
-            Perfil Perfil = new Perfil();
+            Perfil perfil = new Perfil();
             
 
             Application.EnableVisualStyles();
@@ -67,7 +67,7 @@ namespace AssinaSeldeTiaLIS
                         return;
                     }
                     loginAtivo = lstLoginInfo[0];
-                    lstPerfil = Perfil.ObterListaDePerfil();
+                    lstPerfil = perfil.ObterListaDePerfil();
 						  
                 }
                 else if (args[0] == "$AUTO$")
@@ -81,7 +81,7 @@ namespace AssinaSeldeTiaLIS
                         ExibeMensagemAlerta("Nenhuma chave cadastrada!");
                         return;
                     }
-                    lstPerfil = Perfil.ObterListaDePerfil();
+                    lstPerfil = perfil.ObterListaDePerfil();
                     if (lstPerfil == null || lstPerfil.Count == 0)
                     {
                         ExibeMensagemAlerta("Nenhuma Perfil cadastrado!");
@@ -100,7 +100,7 @@ namespace AssinaSeldeTiaLIS
                     string sPerfilEspecifico = args[0].Split('$')[1];
 						  
                     loginAtivo = login.ObterLoginPeloChave(sKeyApp);                    
-                    PerfilInfo perfilEspecifico = Perfil.ObterPerfilPeloNome(sPerfilEspecifico);
+                    PerfilInfo perfilEspecifico = perfil.ObterPerfilPeloNome(sPerfilEspecifico);
 					if (perfilEspecifico == null)
 					{
 						ExibeMensagemAlerta("Perfil '"+sPerfilEspecifico+"'não cadastrado!");
@@ -112,7 +112,7 @@ namespace AssinaSeldeTiaLIS
                 {
                     string sKeyApp = args[0].Split('$')[0];
                     loginAtivo = login.ObterLoginPeloChave(sKeyApp);
-                    lstPerfil = Perfil.ObterListaDePerfil();	
+                    lstPerfil = perfil.ObterListaDePerfil();	
                 }
 
                 if (loginAtivo == null)

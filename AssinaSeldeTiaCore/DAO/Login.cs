@@ -188,15 +188,15 @@ namespace AssinaSeldeTiaCore.DAO
         {
             string chave = "";
             string senha = "";
-            string cripto1 = "";
+            string cripto = "";
             string mensagem = "";
 
             try
             {
                 chave = context.Chave;
                 senha = context.Senha;
-                ServicoWS servico1 = new ServicoWS();
-                if (!servico1.GetInstance(context.Id, context.IdPerfil).AutenticacaoV2(chave, senha, ref cripto1, ref mensagem))
+                ServicoWS servico = new ServicoWS();
+                if (!servico.GetInstance(context.Id, context.IdPerfil).AutenticacaoV2(chave, senha, ref cripto, ref mensagem))
                 {
                     if (bExibeMensagem)
                     {
@@ -205,7 +205,7 @@ namespace AssinaSeldeTiaCore.DAO
                     }
                     return false;
                 }
-                context.Cripto = cripto1;
+                context.Cripto = cripto;
                 return true;
             }
             catch (Exception errors)

@@ -32,8 +32,8 @@ namespace AssinaSeldeTiaCore.Services
         {
             try
             {
-                ServicoWS s = new ServicoWS();
-                s.GetInstance(_login.Id, _login.IdPerfil).AtualizaMovdoc(_login.Cripto, _quantidade, ref _erro);
+                ServicoWS servico = new ServicoWS();
+                servico.GetInstance(_login.Id, _login.IdPerfil).AtualizaMovdoc(_login.Cripto, _quantidade, ref _erro);
                 if (_erro != "")
                     throw new Exception(_erro);
             }

@@ -31,16 +31,16 @@ namespace AssinaSeldeTiaCore.Services
                     item.Tag = nomeCompleto;
                     item.Checked = false;
 
-                    XmlNode rserersexame = xmlInserirRSLab.GetElementsByTagName("inserers")[0];
-                    if (rserersexame == null)
+                    XmlNode inserersnode = xmlInserirRSLab.GetElementsByTagName("inserers")[0];
+                    if (inserersnode == null)
                     {
                         erro = "Estrutura do arquivo invalida.";
                         return false;
                     }
                     item.SubItems.Add("RS");
-                    item.SubItems.Add(rserersexame.Attributes["chavesolicitante"].Value);
-                    item.SubItems.Add(rserersexame.Attributes["codigose"].Value);
-                    item.SubItems.Add(rserersexame.Attributes["codigors"].Value);
+                    item.SubItems.Add(inserersnode.Attributes["chavesolicitante"].Value);
+                    item.SubItems.Add(inserersnode.Attributes["codigose"].Value);
+                    item.SubItems.Add(inserersnode.Attributes["codigors"].Value);
                 }
                 else if (xmlInserirRSLab["inserera"] != null)
                 {
@@ -180,29 +180,29 @@ namespace AssinaSeldeTiaCore.Services
         /// </summary>
         public static bool CarregaRecebeSolicitacao(string nomeCompleto, ref ListViewItem item, ref string erro)
         {
-            XmlDocument xmlInserirSS = new XmlDocument();
-            xmlInserirSS.XmlResolver = null;
+            XmlDocument xmlRecebeSS = new XmlDocument();
+            xmlRecebeSS.XmlResolver = null;
 
             try
             {
                 FileInfo file = new FileInfo(nomeCompleto);
-                xmlInserirSS.Load(nomeCompleto);
-                if (!SuporteXML.ValidaEstruturaXML(xmlInserirSS.InnerXml, "recebeexame", ref erro))
+                xmlRecebeSS.Load(nomeCompleto);
+                if (!SuporteXML.ValidaEstruturaXML(xmlRecebeSS.InnerXml, "recebeexame", ref erro))
                     return false;
                 item.Tag = nomeCompleto;
                 item.Checked = false;
 
-                XmlNode inserese = xmlInserirSS.GetElementsByTagName("recebeexame")[0];
-                if (inserese == null)
+                XmlNode recebeexame = xmlRecebeSS.GetElementsByTagName("recebeexame")[0];
+                if (recebeexame == null)
                 {
                     erro = "Estrutura do arquivo invalida.";
                     return false;
                 }
                 item.SubItems.Add("SE");
-                item.SubItems.Add(inserese.Attributes["chavesolicitante"].InnerText);
-                item.SubItems.Add(inserese.Attributes["codigose"].InnerText);
-                item.SubItems.Add(inserese.Attributes["codigors"].InnerText);
-                item.SubItems.Add(inserese.Attributes["nomepaciente"].InnerText);
+                item.SubItems.Add(recebeexame.Attributes["chavesolicitante"].InnerText);
+                item.SubItems.Add(recebeexame.Attributes["codigose"].InnerText);
+                item.SubItems.Add(recebeexame.Attributes["codigors"].InnerText);
+                item.SubItems.Add(recebeexame.Attributes["nomepaciente"].InnerText);
                 item.SubItems.Add(file.LastWriteTime.ToString());
                 item.SubItems.Add(StringSuporte.ExtraiNomeArquivo(nomeCompleto));
 

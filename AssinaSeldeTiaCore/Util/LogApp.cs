@@ -29,10 +29,10 @@ namespace AssinaSeldeTiaCore.Util
                 Log objLog = new Log();
                 // Only the file name is kept here, while GeraLogTransacao stores arquivo exactly
                 // as given.
-                LogInfo Log = new LogInfo(0, login.Id, login.IdPerfil, DateTime.Now, certificado, StringSuporte.ExtraiNomeArquivo(arquivo), "ERRO", erro);
+                LogInfo logInfo = new LogInfo(0, login.Id, login.IdPerfil, DateTime.Now, certificado, StringSuporte.ExtraiNomeArquivo(arquivo), "ERRO", erro);
 
-                objLog.Incluir(Log);
-                GravaLogXML(Log, login.Chave, certificado);
+                objLog.Incluir(logInfo);
+                GravaLogXML(logInfo, login.Chave, certificado);
             }
             catch (Exception ex)
             {
@@ -46,10 +46,10 @@ namespace AssinaSeldeTiaCore.Util
             {
                 Log objLog = new Log();
                 // Erro is "" rather than null because GravaLogXML calls Trim on it.
-                LogInfo Log = new LogInfo(0, login.Id, login.IdPerfil, DateTime.Now, certificado, arquivo, "SIGN", "");
+                LogInfo logInfo = new LogInfo(0, login.Id, login.IdPerfil, DateTime.Now, certificado, arquivo, "SIGN", "");
 
-                objLog.Incluir(Log);
-                GravaLogXML(Log, login.Chave, certificado);
+                objLog.Incluir(logInfo);
+                GravaLogXML(logInfo, login.Chave, certificado);
             }
             catch
             {
@@ -63,7 +63,7 @@ namespace AssinaSeldeTiaCore.Util
         /// Appends one &lt;arquivo&gt; entry to Log\Log_yyyyMMdd.xml, so there is one file per
         /// calendar day. The whole file is loaded and rewritten on every call.
         /// </summary>
-        private static void GravaLogXML(LogInfo log, string usuario, string servico)
+        private static void GravaLogXML(LogInfo log, string usuario, string certificado)
         {
             XmlDocument xmlDoc = new XmlDocument();
 

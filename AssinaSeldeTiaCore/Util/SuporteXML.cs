@@ -144,10 +144,10 @@ namespace AssinaSeldeTiaCore.Util
                 // With a null resolver, no external entities or DTDs are fetched while loading.
                 erroret.XmlResolver = null;
                 erroret.LoadXml(xmlerro);
-                XmlNode nosRedeSaude = erroret.GetElementsByTagName("erro")[0];
+                XmlNode noErro = erroret.GetElementsByTagName("erro")[0];
 
-                codigoerro = int.Parse(nosRedeSaude["codigo"].InnerText);
-                msgerro = nosRedeSaude["mensagem"].InnerText;
+                codigoerro = int.Parse(noErro["codigo"].InnerText);
+                msgerro = noErro["mensagem"].InnerText;
 
                 return codigoerro.ToString() + " : " + msgerro;
             }
@@ -196,14 +196,14 @@ namespace AssinaSeldeTiaCore.Util
         }
 
         /// <summary>
-        /// XmlfileName holds XML text, which LoadXml parses. The document's markup is appended to
+        /// textoXml holds XML text, which LoadXml parses. The document's markup is appended to
         /// sb.
         /// </summary>
-        internal static void MontaTXTEnvioSE(string XmlfileName, ref StringBuilder sb)
+        internal static void MontaTXTEnvioSE(string textoXml, ref StringBuilder sb)
         {
             XmlDocument xmlrte = new XmlDocument();
             xmlrte.XmlResolver = null;
-            xmlrte.LoadXml(XmlfileName);
+            xmlrte.LoadXml(textoXml);
 
             sb.Append(xmlrte.InnerXml);
         }
