@@ -1,7 +1,7 @@
 namespace AssinaSeldeTiaCore
 {
     /// <summary>
-    /// Not used anywhere in the code shown.
+    /// Not used anywhere.
     /// </summary>
     public class DataReaderMapper<T> where  T:new()
     {
